@@ -97,7 +97,7 @@ namespace ZallaRia {
                 Boolean bResult = Utils.dotNetVersionCheck("v3.5");
                 if(!bResult) {
                     
-                    mTimeMgr.StartTimer(Const.TimerEvent.T_KILL_PROCESS, new TimerCallback(finishForm), null, 500, -1);
+                    mTimeMgr.StartTimer(TimerManager.TIMER_DISTROY, new TimerCallback(finishForm), null, 500, -1);
                     return;
                 }
                 
@@ -107,15 +107,15 @@ namespace ZallaRia {
 
                 // 인증서 날짜 확인
                 int retCode = mDateCertification.checkValidDate();
-                if(retCode!=Const.DATE_VALID) {
+                if(retCode!=Const.DateCheckResult.RESULT_SUCCESS) {
                     Boolean bFirstRun = false;
-                    if(retCode == Const.DATE_EXPIRED) {
+                    if(retCode == Const.DateCheckResult.RESULT_DATE_EXPIRED) {
                         Const.CHECK_CERTIFICATION = true;
                     }
-                    if(retCode == Const.DATE_INVALID) {
+                    if(retCode == Const.DateCheckResult.RESULT_NEW_INSTALLED) {
                         bFirstRun = true;
                     }
-                    mTimeMgr.StartTimer(Const.TimerEvent.T_FORMLOAD, new TimerCallback(formloadCallback), bFirstRun, 1000, -1);
+                    mTimeMgr.StartTimer(TimerManager.TIMER_FORM_LOAD, new TimerCallback(formloadCallback), bFirstRun, 1000, -1);
                     return;
                 }
 
@@ -135,14 +135,14 @@ namespace ZallaRia {
                 }catch(Exception) {
                 }
 
-                mTimeMgr.StartTimer(Const.TimerEvent.T_FORMLOAD, new TimerCallback(formloadCallback), false, 2000, -1);
+                mTimeMgr.StartTimer(TimerManager.TIMER_FORM_LOAD, new TimerCallback(formloadCallback), false, 2000, -1);
             } catch(Exception) {
             }
         }
 
         private void Form1_FormClosed(object sender, FormClosedEventArgs e) {
             try {
-                mTimeMgr.StartTimer(Const.TimerEvent.T_KILL_PROCESS, new TimerCallback(killProcess), null, 2000, -1);
+                mTimeMgr.StartTimer(TimerManager.TIMER_DISTROY, new TimerCallback(killProcess), null, 2000, -1);
                 bRunning = false;
 
                 FileCopier.CancelCopy(true);
@@ -152,7 +152,7 @@ namespace ZallaRia {
 
                 FileCopier.uideligate -= this.threadUIDelegate;
                 PopupManager.uideligate -= this.threadUIDelegate;
-                mTimeMgr.Dispose(Const.TimerEvent.T_SEARCH_FINISH);
+                mTimeMgr.Dispose(TimerManager.TIMER_SEARCH_NETWORK);
 
                 if(mImageLoader != null) {
                     mImageLoader.stopThread(categoryIndex);
@@ -223,7 +223,7 @@ namespace ZallaRia {
                     HostFinder.SendExternEvent += new ExternHandler(hostFinderEventHandler);
 
                     String broadcast = Conversion.getBroadcastIP(mHeader.getIp());
-                    FinderClient client = new FinderClient(broadcast, Const.PORTNUM_FINDER, mHeader);
+                    FinderClient client = new FinderClient(broadcast, Const.Port.UDP, mHeader);
                     Thread thread = new Thread(client.start);
                     thread.Start();
 
@@ -245,10 +245,10 @@ namespace ZallaRia {
                 mHostFinder = null;
             }
 
-            mServerMgr.stop(Const.ServerEvent.TS_THUMBNAIL);
-            mServerMgr.stop(Const.ServerEvent.TS_CONTENTS);
-            mServerMgr.stop(Const.ServerEvent.TCP_NORMAL);
-            mServerMgr.stop(Const.ServerEvent.TCP_SIMPLE);
+            mServerMgr.stop(ServerManager.SERVER_HTTP_SUB);
+            mServerMgr.stop(ServerManager.SERVER_HTTP);
+            mServerMgr.stop(ServerManager.SERVER_TCP);
+            mServerMgr.stop(ServerManager.SERVER_TCP_SIMPLE);
         }
         
         private void readPrefStat() {
@@ -260,14 +260,14 @@ namespace ZallaRia {
             mMyInfoBean.setName(pref.Name);
             String strThumbPath = pref.Thumbpath;
                         
-            if(strThumbPath.Equals(Const.DEFAULT_THUMBNAIL)) {
+            if(strThumbPath.Equals(Const.Default.THUMBNAIL)) {
                 mMyInfoBean.setNotifyId(Const.DEFAULT_THUMBNAIL_NOTIFY);
             } else {
                 FileInfo fi = new FileInfo(strThumbPath);
                 if(fi.Exists) {
                     mMyInfoBean.setNotifyId(fi.GetHashCode().ToString());
                 } else {
-                    pref.update(Preference.ThumbPath, Const.DEFAULT_THUMBNAIL);                    
+                    pref.update(Const.SettingIndex.THUMBNAIL, Const.Default.THUMBNAIL);                    
                     mMyInfoBean.setNotifyId(Const.DEFAULT_THUMBNAIL_NOTIFY);
                 }
             }
@@ -279,12 +279,12 @@ namespace ZallaRia {
             mDataBean.setNickname(mMyInfoBean.getName());
             mDataBean.setNotifyid(mMyInfoBean.getNotifyId());
             mDataBean.setPassword(pref.Password);
-            mDataBean.setDeviceid(Const.PC_NOTIFYID);
+            mDataBean.setDeviceid(Const.DeviceId.PC);
             mDataBean.setCertificate(mMyInfoBean.getCertificate());
             
             mHeader.setWrite(true);
-            mHeader.setPrefix(Const.DEFAULT_PREFIX);
-            mHeader.setVersion(Const.DEFAULT_VERSION);
+            mHeader.setPrefix(Const.AppInfo.PREFIX);
+            mHeader.setVersion(Const.AppInfo.VERSION);
             mHeader.setUid(mMyInfoBean.getUid());
             mHeader.setIp(mMyInfoBean.getIp());
             mHeader.setData(mDataBean.getBytes());
@@ -308,11 +308,11 @@ namespace ZallaRia {
         public void formloadCallback(object b) {
             Boolean bFirstRun = (Boolean)b;
 
-            mTimeMgr.Dispose(Const.TimerEvent.T_FORMLOAD);
+            mTimeMgr.Dispose(TimerManager.TIMER_FORM_LOAD);
 
             if(bFirstRun) {
                 this.Invoke((MethodInvoker)delegate {
-                    MaskedDialog.ShowDialog(this, new FireWallPopup(this), Const.DlgNumber.DG_FIRST_RUN);
+                    MaskedDialog.ShowDialog(this, new FireWallPopup(this), Const.DialogyType.FIREWALL_INFO);
                 });
             }
 
@@ -321,18 +321,18 @@ namespace ZallaRia {
                 if(mLocalContentListUiThread != null) {                    
                     mLocalContentListUiThread.Start(0);
                 }
-                threadUIDelegate(Const.ThreadEvent.COPY_COMPLETED, "thumbPath", "deviceId", null);
+                threadUIDelegate(Const.UiUpdateMsg.UI_UPDATE_THUMB_DEVICE_ID, "thumbPath", "deviceId", null);
                 
             } else {                
                 this.Invoke((MethodInvoker)delegate {
                     mPopupMgr.setFirstFlag(bFirstRun);
-                    mPopupMgr.show(Const.DlgNumber.DG_SEARCH, new PopupCallback(loadingDialogCallback));
+                    mPopupMgr.show(PopupManager.POPUP_DORTEREL_CERTIFICATION, new PopupCallback(loadingDialogCallback));
                 });
             }
         }
 
         public void killProcess(object b) {
-            mTimeMgr.Dispose(Const.TimerEvent.T_KILL_PROCESS);
+            mTimeMgr.Dispose(TimerManager.TIMER_DISTROY);
             
             Process[] Procs = Process.GetProcessesByName(Application.ProductName);            
             foreach(Process p in Procs) {
@@ -401,10 +401,10 @@ namespace ZallaRia {
                     if(Const.CHECK_CERTIFICATION) {
                         try {
                             this.Invoke((MethodInvoker)delegate {
-                                if(mPopupMgr.isVisible(Const.DlgNumber.DG_SEARCH)) {
-                                    mPopupMgr.show(Const.DlgNumber.DG_SEARCH);
+                                if(mPopupMgr.isVisible(PopupManager.POPUP_DORTEREL_CERTIFICATION)) {
+                                    mPopupMgr.show(PopupManager.POPUP_DORTEREL_CERTIFICATION);
                                 } else {
-                                    mPopupMgr.show(Const.DlgNumber.DG_SEARCH, new PopupCallback(loadingDialogCallback));
+                                    mPopupMgr.show(PopupManager.POPUP_DORTEREL_CERTIFICATION, new PopupCallback(loadingDialogCallback));
                                 }
                             });
                         } catch(Exception) {
@@ -416,11 +416,11 @@ namespace ZallaRia {
                         startServer();
                     } else {
                         startServer();
-                        mServerMgr.setMyInfoBean(Const.ServerEvent.TCP_NORMAL, mMyInfoBean);
+                        mServerMgr.setMyInfoBean(ServerManager.SERVER_TCP, mMyInfoBean);
                         hostPanel.Continue();
                     }
 
-                    mTimeMgr.StartTimer(Const.TimerEvent.T_SEARCH_FINISH, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_SET_TIME, 3000, -1);
+                    mTimeMgr.StartTimer(TimerManager.TIMER_SEARCH_NETWORK, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_SEARCH, 3000, -1);
                 } else {
                     try {
                         this.Invoke((MethodInvoker)delegate {
@@ -443,13 +443,13 @@ namespace ZallaRia {
 
                     try {
                         this.Invoke((MethodInvoker)delegate {
-                            mPopupMgr.show(Const.DlgNumber.DG_SEARCH);
+                            mPopupMgr.show(PopupManager.POPUP_DORTEREL_CERTIFICATION);
                             topPanel.CURRENT_NETWORK = mNetworkManager.SelectName;
                         });
                     } catch(Exception) {
                     }
                 }
-                mTimeMgr.StartTimer(Const.TimerEvent.T_SEARCH_FINISH, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_SET_OVERTIME, 7000, -1);
+                mTimeMgr.StartTimer(TimerManager.TIMER_SEARCH_NETWORK, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_NOT_FOUND, 7000, -1);
             }
         }
         
@@ -457,13 +457,13 @@ namespace ZallaRia {
         private void searchFinishForm(object b) {
             int dgEvent = (int)b;
             if(dgEvent < Const.SearchDialogEvent.DG_SET_THREADCOUNT) {
-                mTimeMgr.Dispose(Const.TimerEvent.T_SEARCH_FINISH);
+                mTimeMgr.Dispose(TimerManager.TIMER_SEARCH_NETWORK);
             }
-            if(mPopupMgr.isVisible(Const.DlgNumber.DG_SEARCH)) {
+            if(mPopupMgr.isVisible(PopupManager.POPUP_DORTEREL_CERTIFICATION)) {
                 try {
                     this.Invoke((MethodInvoker)delegate {
-                        mPopupMgr.displayText(Const.DlgNumber.DG_SEARCH, dgEvent);
-                        if(dgEvent == Const.SearchDialogEvent.DG_SET_NETWORK) {
+                        mPopupMgr.displayText(PopupManager.POPUP_DORTEREL_CERTIFICATION, dgEvent);
+                        if(dgEvent == Const.SearchDialogEvent.DG_NOT_FOUND) {
                             topPanel.CURRENT_NETWORK = mNetworkManager.SelectName;
                             mPopupMgr.displayNetworkMode(mNetworkManager.getNetworks(), mNetworkManager.SelectName);
                         }
@@ -471,7 +471,7 @@ namespace ZallaRia {
                 } catch(Exception) {
                 }
 
-                if(dgEvent == Const.SearchDialogEvent.DG_SET_NETWORK) {
+                if(dgEvent == Const.SearchDialogEvent.DG_NOT_FOUND) {
                     return;
                 }else if(dgEvent == Const.SearchDialogEvent.DG_FOUND) {
                     Const.CHECK_CERTIFICATION = false;
@@ -488,22 +488,22 @@ namespace ZallaRia {
                     } catch(Exception ex) {
                         Console.WriteLine("Const.SearchDialogEvent.DG_FOUND : Exception = "+ex.ToString());
                     }
-                    mTimeMgr.StartTimer(Const.TimerEvent.T_SEARCH_FINISH, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_SET_SLEEP, 2000, -1);
+                    mTimeMgr.StartTimer(TimerManager.TIMER_SEARCH_NETWORK, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_FORM_CLOSE, 2000, -1);
                     
-                } else if(dgEvent == Const.SearchDialogEvent.DG_SET_READY){
-                    mTimeMgr.StartTimer(Const.TimerEvent.T_SEARCH_FINISH, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_SET_OVERTIME, 7000, -1);
+                } else if(dgEvent == Const.SearchDialogEvent.DG_NETWORK_SEARCH){
+                    mTimeMgr.StartTimer(TimerManager.TIMER_SEARCH_NETWORK, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_NOT_FOUND, 7000, -1);
                     
-                } else if(dgEvent == Const.SearchDialogEvent.DG_SET_TIME){                    
+                } else if(dgEvent == Const.SearchDialogEvent.DG_SEARCH){                    
                     mHostFinder.start(mHeader);
                     if(!Const.CHECK_CERTIFICATION) {                        
                         searchFinishForm(Const.SearchDialogEvent.DG_FOUND);
                     } else {
-                        mTimeMgr.StartTimer(Const.TimerEvent.T_SEARCH_FINISH, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_SET_OVERTIME, 7000, -1);
+                        mTimeMgr.StartTimer(TimerManager.TIMER_SEARCH_NETWORK, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_NOT_FOUND, 7000, -1);
                     }
                 } else {
                     try {
                         this.Invoke((MethodInvoker)delegate {
-                            mPopupMgr.close(Const.DlgNumber.DG_SEARCH);
+                            mPopupMgr.close(PopupManager.POPUP_DORTEREL_CERTIFICATION);
                             hostPanel.restoreSelect(hostPanel.ActiveHost.HEADER);
                         });
                     } catch(Exception ex) {
@@ -545,7 +545,7 @@ namespace ZallaRia {
                     }                    
                 }
 
-                if(dgEvent == Const.SearchDialogEvent.DG_SET_TIME) {
+                if(dgEvent == Const.SearchDialogEvent.DG_SEARCH) {
                     try {
                         this.Invoke((MethodInvoker)delegate {
                             topPanel.CURRENT_NETWORK = mNetworkManager.SelectName;
@@ -560,7 +560,7 @@ namespace ZallaRia {
                         if(!Const.CHECK_CERTIFICATION) {
                             searchFinishForm(Const.SearchDialogEvent.DG_FOUND);
                         } else {
-                            mTimeMgr.StartTimer(Const.TimerEvent.T_SEARCH_FINISH, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_SET_OVERTIME, 7000, -1);
+                            mTimeMgr.StartTimer(TimerManager.TIMER_SEARCH_NETWORK, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_NOT_FOUND, 7000, -1);
                         }
                     }
                 }
@@ -639,8 +639,8 @@ namespace ZallaRia {
                         if(!targetList.Contains(strFile)) {
                             if((fileInfo.Attributes & FileAttributes.Hidden) == 0) {
                                 targetList.Add(strFile);
-                                if(targetList.Count >= Const.CONTENTS_COUNT * (pageCnt + 1)) {
-                                    for(int j=Const.CONTENTS_COUNT * pageCnt; j < Const.CONTENTS_COUNT * (pageCnt + 1); j++) {
+                                if(targetList.Count >= Const.LOCAL_CONTENTLIST_RANGE_COUNT * (pageCnt + 1)) {
+                                    for(int j=Const.LOCAL_CONTENTLIST_RANGE_COUNT * pageCnt; j < Const.LOCAL_CONTENTLIST_RANGE_COUNT * (pageCnt + 1); j++) {
                                         Console.WriteLine("mLocalImageLoader.DisplayImage : "+targetList[j]);
                                         try {
                                             mLocalImageLoader.DisplayImage(targetList[j], j, hostPanel.ActiveHost.HEADER, categoryIndex);
@@ -684,14 +684,14 @@ namespace ZallaRia {
                 try {
                     this.Invoke((MethodInvoker)delegate {
                         if(targetList.Count == 0) {
-                            mPopupMgr.show(Const.DlgNumber.DG_NO_FILE);
+                            mPopupMgr.show(PopupManager.POPUP_NOFILE);
                         } else {
-                            mPopupMgr.setVisible(Const.DlgNumber.DG_NO_FILE, false);
+                            mPopupMgr.setVisible(PopupManager.POPUP_NOFILE, false);
                         }
                     });
                 } catch(Exception) {
                 }
-                for(int j = Const.CONTENTS_COUNT * pageCnt; j < targetList.Count; j++) {
+                for(int j = Const.LOCAL_CONTENTLIST_RANGE_COUNT * pageCnt; j < targetList.Count; j++) {
                     try {
                         mLocalImageLoader.DisplayImage(targetList[j], j, hostPanel.ActiveHost.HEADER, categoryIndex);
                     } catch(Exception e) {
@@ -866,7 +866,7 @@ namespace ZallaRia {
                         bottomPanel.setSendingDevices(sendingData.getRuningCount());                                
                     } else if(mTransferMgr.containList("R", notifyid)) {
                         TcpArgBean bean = new TcpArgBean();                                
-                        bean.Msg = Const.TcpMsgEvent.RECEIVE_CANCEL;
+                        bean.Msg = Const.TcpMsgEvent.ERROR_RECEIVE_FILE;
                         bean.Obj1 = mTransferMgr.getCurrentTransferInfo("R", notifyid);
                         tcpServerEventHandler(bean);
                     }
@@ -882,7 +882,7 @@ namespace ZallaRia {
                 string strTemp1 = preConf.Downpath;
                 string passTemp = preConf.Password;
                 topPanel.setSelected(CommCtrl.Id.ID_SETTING, false);
-                DialogResult res = mPopupMgr.show(Const.DlgNumber.DG_SETTING);
+                DialogResult res = mPopupMgr.show(PopupManager.POPUP_SETTING);
                 if(res == DialogResult.OK) {
                     Preference pref = new Preference();
                     mDataBean.setNickname(pref.Name);
@@ -907,8 +907,8 @@ namespace ZallaRia {
 
                     // 폴더 변경 시 동작
                     if(!strTemp.Equals(pref.Rootpath)) {
-                        mServerMgr.stop(Const.ServerEvent.TS_CONTENTS);
-                        mServerMgr.startHttpServer(Const.ServerEvent.TS_CONTENTS, pref, IPAddress.Parse(mNetworkManager.getMyIp()));
+                        mServerMgr.stop(ServerManager.SERVER_HTTP);
+                        mServerMgr.startHttpServer(ServerManager.SERVER_HTTP, pref, IPAddress.Parse(mNetworkManager.getMyIp()));
                         if(hostPanel.ActiveHost.HEADER.getUid().Equals(mHeader.getUid())) {
                             if(mLocalContentListUiThread != null && mLocalContentListUiThread.IsAlive) {
                                 mLocalContentListUiThread.Abort();
@@ -925,15 +925,15 @@ namespace ZallaRia {
                     
                     if(!strTemp1.Equals(pref.Downpath)) {
                         if(!Utils.getShareDrive(pref.Rootpath).Equals(Utils.getShareDrive(pref.Downpath))) {
-                            mServerMgr.stop(Const.ServerEvent.TS_THUMBNAIL);
-                            mServerMgr.startHttpServer(Const.ServerEvent.TS_THUMBNAIL, pref, IPAddress.Parse(mNetworkManager.getMyIp()));                            
+                            mServerMgr.stop(ServerManager.SERVER_HTTP_SUB);
+                            mServerMgr.startHttpServer(ServerManager.SERVER_HTTP_SUB, pref, IPAddress.Parse(mNetworkManager.getMyIp()));                            
                         }
                     }
                 }
                 imageListView.Select();
             } else if(controlID.Equals(CommCtrl.Id.ID_NETWORK)) {
                 topPanel.setSelected(CommCtrl.Id.ID_NETWORK, false);
-                DialogResult res = mPopupMgr.show(Const.DlgNumber.DG_NETWORK);
+                DialogResult res = mPopupMgr.show(PopupManager.POPUP_NETWORK);
 
                 if(res == DialogResult.OK) {
                     NetworkStateChangedCallback(NetworkListPopup.NetworkName, null);
@@ -956,19 +956,19 @@ namespace ZallaRia {
                 Preference preConf = new Preference();
                 if(categoryIndex == Const.CATEGORY_DOCUMENT || categoryIndex == Const.CATEGORY_ARCHIEVE) {
                     showMessageBox(Properties.Resources.label_filesend);
-                    topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.CHECK_BUTTON_STATUS_OFF);
+                    topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.Default.FILE);
                 } else {
                     String strCategory = String.Empty;
                     if(selected) {
-                        strCategory = Convert.ToString(Const.CHECK_BUTTON_STATUS_ON);
+                        strCategory = Convert.ToString(Const.Default.STREAMING);
                     } else {
-                        strCategory = Convert.ToString(Const.CHECK_BUTTON_STATUS_OFF);
+                        strCategory = Convert.ToString(Const.Default.FILE);
                     }
 
                     if(selected && imageListView.SelectedItems.Count > 1) {
                         showMessageBox(Properties.Resources.label_filesend);
                         imageListView.Select();
-                        topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.CHECK_BUTTON_STATUS_OFF);
+                        topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.Default.FILE);
                         return;
                     }
 
@@ -992,25 +992,25 @@ namespace ZallaRia {
             }
 
             switch(message) {
-                case Const.AdapterEventID.CLICKED_TITLE:
-                    if(this.mPopupMgr.isVisible(Const.DlgNumber.DG_SEARCH)) {
-                        this.mTimeMgr.Dispose(Const.TimerEvent.T_SEARCH_FINISH);
+                case Const.HostPanelMsg.SEARCH_DONGLE:
+                    if(this.mPopupMgr.isVisible(PopupManager.POPUP_DORTEREL_CERTIFICATION)) {
+                        this.mTimeMgr.Dispose(TimerManager.TIMER_SEARCH_NETWORK);
                         searchFinishForm(Const.SearchDialogEvent.DG_FOUND);
                     }
                     break;                
-                case Const.AdapterEventID.CLICKED_MINOR:
+                case Const.HostPanelMsg.ADD_HOST:
                     searchFinishForm(Const.SearchDialogEvent.DG_FOUND);
                     Header header = ((Header)obj);
                     Boolean b = Utils.checkAppVersion(header);
                     if(b) {
-                        if(!mPopupMgr.isVisible(Const.DlgNumber.DG_EXIT)) {
+                        if(!mPopupMgr.isVisible(PopupManager.POPUP_WARNING)) {
                             this.Invoke((MethodInvoker)delegate {
-                                mPopupMgr.show(Const.DlgNumber.DG_EXIT, Properties.Resources.label_low_version_warning);  
+                                mPopupMgr.show(PopupManager.POPUP_WARNING, Properties.Resources.label_low_version_warning);  
                             });
                         }
                     }
                     break;
-                case Const.AdapterEventID.CLICKED_CONTENTS:
+                case Const.HostPanelMsg.SELECTED_HOST:
                     Header selectedHeader = (Header)obj;
 
                     DataBean fromDataBean = new DataBean();
@@ -1088,7 +1088,7 @@ namespace ZallaRia {
                     imageListView.Items.Clear();
                     Console.WriteLine("=======================> 0");
                     break;
-                case Const.AdapterEventID.CLICKED_DELETE:
+                case Const.HostPanelMsg.HOST_DRAGDROP:
                     CommCtrlArgs dropArgs = (CommCtrlArgs)obj;
                     Header dropHeader = (Header)dropArgs.Data;
                     String[] dropFiles = (String[])dropArgs.Arg;
@@ -1146,7 +1146,7 @@ namespace ZallaRia {
                                 showMessageBox(Properties.Resources.warning_straming_max_size);
                                 break;
                             }
-                            String streamUrl = Utils.getUrlFromFile(mHeader.getIp(), Const.PORTNUM_HTTPVIDEO, dropFiles[0]);
+                            String streamUrl = Utils.getUrlFromFile(mHeader.getIp(), Const.Port.HTTP_SERVER, dropFiles[0]);
                             AddressClient streamClient = new AddressClient(streamUrl, null, receiver, dropHeader.getIp(), dropHeader.getUid(), categoryIndex.ToString());
                             Thread streamThread = new Thread(new ThreadStart(streamClient.run));
                             streamThread.Start();
@@ -1181,7 +1181,7 @@ namespace ZallaRia {
                         String[] sendFiles = dropFiles;
                         if(existFiles.Length < dropFiles.Length) {
                             BtnPopup missingPopup = new BtnPopup(this, Properties.Resources.title_file_delete_dialog, Properties.Resources.label_file_not_found_question);
-                            DialogResult popupResult = MaskedDialog.ShowWarningDialog(this, missingPopup, Const.DlgNumber.DG_DELETE);
+                            DialogResult popupResult = MaskedDialog.ShowWarningDialog(this, missingPopup, Const.DialogyType.DELETE);
                             listViewController.deleteItem(existFiles, dropFiles);
                             if(popupResult != DialogResult.OK) {
                                 break;
@@ -1248,7 +1248,7 @@ namespace ZallaRia {
                             MyInfoBean ownerBean = new MyInfoBean();
                             ownerBean.setIp(activeHeader.getIp());
                             ownerBean.setUid(activeHeader.getUid());
-                            int port = Const.PORTNUM_HTTPVIDEO;
+                            int port = Const.Port.HTTP_SERVER;
                             String url = "http://" + activeHeader.getIp() + ":" + port + remotePath;
                             if(remotePath.IndexOf(":") == 1) {
                                 String strPath = remotePath.Replace("\\", "//");
@@ -1327,7 +1327,7 @@ namespace ZallaRia {
 
                         if(topPanel.getSelected(CommCtrl.Id.ID_STREAM)) {
                             String host = hostPanel.ActiveHost.HEADER.getIp();
-                            int port = Const.PORTNUM_HTTPVIDEO;
+                            int port = Const.Port.HTTP_SERVER;
                             String url = "http://" + host + ":" + port + remoteFile;
                             if(remoteFile.Contains("/")) {
                                 String strbuf = remoteFile.Replace("/", "//");
@@ -1442,13 +1442,13 @@ namespace ZallaRia {
 
         private void RemoteHandlerUI(int message, object obj) {            
             switch(message) {
-                case Const.HostThumbMsg.THUMBNAIL:
+                case Const.MediaRemoteMsg.PLAY_START:
                     Header header = hostPanel.ActiveHost.HEADER;
                     if(remotePopup == null) {
                         remotePopup = new RemoteMediaPopup(obj, header);
                         remotePopup.eventHandler = new TcpServer.tcpEventHandler(tcpServerEventHandler);
                         remotePopup.remotehandler = new RemoteMediaPopup.hostThumbEventHandler(RemoteHandler);
-                        MaskedDialog.ShowDialog(this, remotePopup, Const.DlgNumber.DG_TOAST);
+                        MaskedDialog.ShowDialog(this, remotePopup, Const.DialogyType.REMOTE);
                         remotePopup = null;
 
                         if (Form1.bNotRemote) {
@@ -1462,7 +1462,7 @@ namespace ZallaRia {
                         MaskedDialog.updateSize(this, remotePopup);
                     }
                     break;
-                case Const.HostThumbMsg.CLOSE:
+                case Const.MediaRemoteMsg.SHOW_NOT_REMOTE:
                     if(remotePopup != null) {
                         remotePopup.closeDialog(null, null);
                         Form1.bNotRemote = true;
@@ -1471,7 +1471,7 @@ namespace ZallaRia {
                     }
 
                     break;
-                case Const.HostThumbMsg.CONNECTTION:
+                case Const.MediaRemoteMsg.SHOW_NOT_REMOTE_CURRENT_INFO:
                     bool bFlag = (bool)obj;
                     if(!bFlag) {
                         showMessageBox(Properties.Resources.label_can_not_remote);
@@ -1507,9 +1507,9 @@ namespace ZallaRia {
             } else if(categoryIndex == Const.CATEGORY_VIDEO) {
                 topPanel.setSelected(CommCtrl.Id.ID_STREAM, preConf.ModeVideo);
             } else if(categoryIndex == Const.CATEGORY_DOCUMENT) {
-                topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.CHECK_BUTTON_STATUS_OFF);
+                topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.Default.FILE);
             } else if(categoryIndex == Const.CATEGORY_ARCHIEVE) {
-                topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.CHECK_BUTTON_STATUS_OFF);
+                topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.Default.FILE);
             }
             
         }
@@ -1531,7 +1531,7 @@ namespace ZallaRia {
 
         private void imageLoaderCallback(int message, object obj1, object obj2, object obj3) {
             if(bRunning) {
-                if(message == Const.ImageLoaderMsg.ADD_IMAGE) {
+                if(message == Const.ImageListViewMsg.LOCAL_LIST_VIEW_UPDATE) {
                     Console.WriteLine("================================================================================");
                     Console.WriteLine("imageLoaderCallback callback!!!");
                     Console.WriteLine("================================================================================");
@@ -1691,7 +1691,7 @@ namespace ZallaRia {
         public void threadUIDelegate(int message, object obj1, object obj2, object obj3) {
             showLoadingProgress(false);
             
-            if(message == Const.ThreadEvent.ADD_THUMBNAIL) {
+            if(message == Const.ImageListViewMsg.HOST_LIST_VIEW_UPDATE) {
                 ThumbBean ThumbBean = (ThumbBean)obj1;
                 string strPath = ThumbBean.ThumbPath;
                 Image image = ThumbBean.ThumbImage;
@@ -1721,7 +1721,7 @@ namespace ZallaRia {
                         }
                     });
                 }
-            } else if(message == Const.ThreadEvent.ADD_IMAGE) {
+            } else if(message == Const.ImageListViewMsg.LOCAL_LIST_VIEW_UPDATE) {
                 String[] list = (String[])obj1;
                 int index = (int)obj2;
                 int totalCount = (int)obj3;
@@ -1796,7 +1796,7 @@ namespace ZallaRia {
                     imageListView.Refresh();
                     
                 });
-            } else if(message == Const.ThreadEvent.RECEIVE_CONTENT_LIST) {
+            } else if(message == Const.HostPanelMsg.RECEIVE_CONTENT_LIST) {
                 try {
                     showLoadingProgress(false);
                     this.Invoke((MethodInvoker)delegate {
@@ -1811,9 +1811,9 @@ namespace ZallaRia {
                             hostContentList.Add(content);
                         }
                         if(hostContentList.Count == 0) {
-                            mPopupMgr.show(Const.DlgNumber.DG_NO_FILE);
+                            mPopupMgr.show(PopupManager.POPUP_NOFILE);
                         } else {
-                            mPopupMgr.setVisible(Const.DlgNumber.DG_NO_FILE, false);
+                            mPopupMgr.setVisible(PopupManager.POPUP_NOFILE, false);
                         }
 
                         if(mRemoteContentListUiThread != null && mRemoteContentListUiThread.IsAlive) {
@@ -1827,7 +1827,7 @@ namespace ZallaRia {
                 } catch(Exception e) {
                     Console.WriteLine("RECEIVE_CONTENT_LIST Exception = "+e.ToString());
                 }
-            } else if(message == Const.ThreadEvent.SEARCH_FILE_MESSAGE) {                
+            } else if(message == Const.AddressClientMsg.MSG_CONTENT_HIDDEN_CANCELED) {                
                 Header header = null;
                 try {
                     header = mHostFinder.getHeaderFromUid((String)obj1);
@@ -1837,14 +1837,14 @@ namespace ZallaRia {
                     showMessageBoxFileNotFound(Properties.Resources.label_file_not_found);
                 } else {
                     String deviceId = Utils.getDeviceId(header);
-                    if(deviceId.Equals(Const.ANDROID_DEVICE_ID)) {
+                    if(deviceId.Equals(Const.DeviceId.CP)) {
                         showMessageBoxFileNotFound(Properties.Resources.label_file_not_found);
                     } else {
                         showMessageBoxFileNotFound(Properties.Resources.label_cancelled);
                     }
                 }
                 this.Invoke((MethodInvoker)delegate {
-                    hostPanelEventHandler(hostPanel.ActiveHost.HEADER, Const.AdapterEventID.CLICKED_CONTENTS);
+                    hostPanelEventHandler(hostPanel.ActiveHost.HEADER, Const.HostPanelMsg.SELECTED_HOST);
                 });
             } else if(message == Const.ThreadEvent.SEARCH_FILE_DONE) {
                 this.Invoke((MethodInvoker)delegate {
@@ -1855,7 +1855,7 @@ namespace ZallaRia {
                     String[] files = bean.Files;
                     List<int> categoryList = (List<int>)obj2;
                     if(files == null) {
-                        mPopupMgr.show(Const.DlgNumber.DG_ERROR, Properties.Resources.warning_copy_error);
+                        mPopupMgr.show(PopupManager.POPUP_WARNING, Properties.Resources.warning_copy_error);
                     } else if(files.Length > 0) {
                         if(hostPanel.ActiveHost.HEADER.getUid().Equals(mHeader.getUid())) {
                             for(int i = 0; i < files.Length; i++) {
@@ -1873,7 +1873,7 @@ namespace ZallaRia {
                         updateContentList(categoryIndex);
                     }
                 });
-            } else if(message == Const.ThreadEvent.COPY_COMPLETED) {
+            } else if(message == Const.UiUpdateMsg.UI_UPDATE_THUMB_DEVICE_ID) {
 
                 Preference pref = new Preference();
                 mDataBean.setNickname(pref.Name);
@@ -1903,7 +1903,7 @@ namespace ZallaRia {
                     }
                 }
                 
-                mTimeMgr.StartTimer(Const.TimerEvent.T_SEARCH_FINISH, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_SET_OVERTIME, 7000, -1);
+                mTimeMgr.StartTimer(TimerManager.TIMER_SEARCH_NETWORK, new TimerCallback(searchFinishForm), Const.SearchDialogEvent.DG_NOT_FOUND, 7000, -1);
             } else if(message == 402) {
                 DropFileEventArgs dropArgs = (DropFileEventArgs)obj1;
                 fileDragDrop(new object(), dropArgs);
@@ -1952,7 +1952,7 @@ namespace ZallaRia {
 
         private void uploadviewBtnClick(Object sender, CommCtrlArgs args) {
             SendingPopup sendView = new SendingPopup(this, sendingData, new SendingPopup.SendListEventHandler(SendCancel));
-            MaskedDialog.ShowDialog(this, sendView, Const.DlgNumber.DG_SEND_MANAGER);
+            MaskedDialog.ShowDialog(this, sendView, Const.DialogyType.SENDING);
             
             // 전송 매니저에서 창을 닫을때 포커스 오류 수정
             imageListView.Select();
@@ -1960,11 +1960,11 @@ namespace ZallaRia {
 
         private void cancelBtnClick(Object sender, CommCtrlArgs args) {
             BtnPopup popup = new BtnPopup(this, Properties.Resources.label_receive_cancel_title, Properties.Resources.label_receive_cancel_msg);
-            DialogResult res = MaskedDialog.ShowWarningDialog(this, popup, Const.DlgNumber.DG_CANCEL);
+            DialogResult res = MaskedDialog.ShowWarningDialog(this, popup, Const.DialogyType.RECEIVE_CANCEL);
             if(res == DialogResult.OK) {
                 mTransferMgr.cancel("R");
                 //  하단에서 전송취소 버튼 클릭할시 
-                mServerMgr.setState(Const.ServerEvent.TCP_NORMAL);
+                mServerMgr.setState(Const.TCPState.NORMAL);
             }
         }
         
@@ -2024,7 +2024,7 @@ namespace ZallaRia {
                 if(index == -1) {
                     mLocalImageLoader.putImage(file, index, hostPanel.ActiveHost.HEADER, categoryIndex);
                     if(update) {
-                        imageLoaderCallback(Const.ImageLoaderMsg.ADD_IMAGE, filenames, index, categoryIndex);
+                        imageLoaderCallback(Const.ImageListViewMsg.LOCAL_LIST_VIEW_UPDATE, filenames, index, categoryIndex);
                     }
                 } else {
                     mLocalImageLoader.DisplayImage(file, index, hostPanel.ActiveHost.HEADER, categoryIndex);
@@ -2034,21 +2034,21 @@ namespace ZallaRia {
 
         public void tcpServerEventHandler(TcpArgBean bean) {
             switch(bean.Msg) {
-                case Const.TcpMsgEvent.SEND_HEADER:
+                case Const.TcpMsg.RECEIVE_SHORT_MSG:
                     String strReqType = (String)bean.Str;
                     int strHeaderType = (int)bean.Arg1;
 
                     // 새로운 파일 다운로드 후 갱신 요청 
-                    if(strHeaderType == Const.TcpHeaderConst.RESEND) {
+                    if(strHeaderType == Const.TcpShortMsg.MSG_UPDATE_CONTENT_LIST) {
                         if(hostPanel.ActiveHost.HEADER.getUid().Equals(strReqType)) {
                             this.Invoke((MethodInvoker)delegate {
                                 updateContentList(categoryIndex);
                             });
                         }
-                    } else if(strHeaderType == Const.TcpHeaderConst.NOT_FOUND) {
+                    } else if(strHeaderType == Const.TcpShortMsg.MSG_FILE_NOT_FOUND) {
                         showMessageBox(Properties.Resources.label_file_not_found);
                         this.Invoke((MethodInvoker)delegate {
-                            hostPanelEventHandler(hostPanel.ActiveHost.HEADER, Const.AdapterEventID.CLICKED_CONTENTS);
+                            hostPanelEventHandler(hostPanel.ActiveHost.HEADER, Const.HostPanelMsg.SELECTED_HOST);
                         });
                     }
                     break;
@@ -2065,7 +2065,7 @@ namespace ZallaRia {
                     }
                     break;
 
-                case Const.TcpMsgEvent.RESPONSE_SEARCH:
+                case Const.TcpMsg.RECEIVE_FILE_NOT_FOUND:
                     showMessageBox(Properties.Resources.label_file_not_found);
                     break;
 
@@ -2089,7 +2089,7 @@ namespace ZallaRia {
                     int recvIndex = bean.Arg1;
                     int totalCnt = bean.Arg2;
 
-                    if(tib.getState() == Const.ServerEvent.TCP_SIMPLE) {
+                    if(tib.getState() == Const.TransferState.INPROGRESS) {
                         try {
                             this.Invoke((MethodInvoker)delegate {
                                 bottomPanel.VisibleReceive();
@@ -2111,7 +2111,7 @@ namespace ZallaRia {
                     }
                     break;
 
-                case Const.TcpMsgEvent.RECEIVE_PROGRESS:
+                case Const.TcpMsgEvent.UPDATE_PROGRESS:
                     FileInfoBean fileInfo = (FileInfoBean)bean.Obj1;
 
                     if(fileInfo.getDirection().Equals("R")) {
@@ -2140,7 +2140,7 @@ namespace ZallaRia {
                     });
                     break;
                 
-                case Const.TcpMsgEvent.RECEIVE_COMPLETE:
+                case Const.TcpMsgEvent.END_SEND_FILE_ITEM:
                     TransferInfoBean tib_recvComplete = (TransferInfoBean)bean.Obj1;
                     int fileIdx = bean.Arg1-1;
 
@@ -2148,7 +2148,7 @@ namespace ZallaRia {
                     
                     break;
 
-                case Const.TcpMsgEvent.SEND_COMPLETE:
+                case Const.TcpMsgEvent.END_SEND_FILE:
                     this.Invoke((MethodInvoker)delegate {
                         MaskedDialog.CloseWarningDialog(DialogResult.Cancel);
                     });
@@ -2163,7 +2163,7 @@ namespace ZallaRia {
                     mTransferMgr.completed("S", tib_sendComplete.getUid());
                     break;
 
-                case Const.TcpMsgEvent.TRANSMISSION_COMPLETE:
+                case Const.TcpMsgEvent.END_RECEIVE_FILE_ITEM:
                     TransferInfoBean tib_recvStart = (TransferInfoBean)bean.Obj1;
                     int nIndex_transmissionComplete = bean.Arg1 - 1;
                     List<FileInfoBean> fibList_transmission = tib_recvStart.getFibList();
@@ -2196,9 +2196,9 @@ namespace ZallaRia {
                     }
                     break;
 
-                case Const.TcpMsgEvent.COMPLETED:
+                case Const.TcpMsgEvent.END_RECEIVE_FILE:
                     TransferInfoBean tib_recvDone = (TransferInfoBean)bean.Obj1;
-                    mServerMgr.setState(Const.ServerEvent.TCP_NORMAL);
+                    mServerMgr.setState(Const.TCPState.NORMAL);
                     mTransferMgr.completed("R", tib_recvDone.getUid());
                     List<FileInfoBean> fibList = tib_recvDone.getFibList();
                     int index = fibList.Count - 1;
@@ -2262,7 +2262,7 @@ namespace ZallaRia {
                     hostPanel.restoreSelect(hostPanel.ActiveHost.HEADER);
                     break;
 
-                case Const.TcpMsgEvent.SEND_CANCEL:
+                case Const.TcpMsgEvent.ERROR_SEND_FILE:
                     TransferInfoBean tib_sendCancel = (TransferInfoBean)bean.Obj1;
                     mTransferMgr.remove("S", tib_sendCancel.getUid());
                     
@@ -2275,9 +2275,9 @@ namespace ZallaRia {
                     showMessageBox(Properties.Resources.warning_straming_max_size);
                     break;
 
-                case Const.TcpMsgEvent.RECEIVE_CANCEL:
+                case Const.TcpMsgEvent.ERROR_RECEIVE_FILE:
                     int cancelIndex = Const.CATEGORY_IMAGE;
-                    mServerMgr.setState(Const.ServerEvent.TCP_NORMAL);
+                    mServerMgr.setState(Const.TCPState.NORMAL);
                     mImageLoader.stopThread(categoryIndex);
                     TransferInfoBean tib_recvCancel = (TransferInfoBean)bean.Obj1;
 
@@ -2317,14 +2317,14 @@ namespace ZallaRia {
                     showLoadingProgress(false);
                     break;
 
-                case Const.TcpMsgEvent.SEND_CANCEL_USER:
+                case Const.TcpMsgEvent.TRANSFERING_CANCEL:
                     // 발신자가 보낸 요청에 대해서 수신자는 NAK를 보내게 되며, 파일 삭제 수행
                     String strUid = (String)bean.Str;
                     String type = (String)bean.Obj1;
 
                     if(type.Equals("S")) {
                         mTransferMgr.cancel("R");
-                        mServerMgr.setState(Const.ServerEvent.TCP_NORMAL);
+                        mServerMgr.setState(Const.TCPState.NORMAL);
                     } else {
                         mTransferMgr.cancel("S", strUid);
                     }
@@ -2337,7 +2337,7 @@ namespace ZallaRia {
                         if(url.Contains(mHeader.getIp())) {
                             //PC
                             url = System.Uri.UnescapeDataString(url);
-                            int port = Const.PORTNUM_HTTPVIDEO;
+                            int port = Const.Port.HTTP_SERVER;
                             int pos = url.IndexOf(port.ToString());
                             Preference preConf1 = new Preference();
                             String c = Utils.getShareDrive(preConf1.Rootpath);
@@ -2406,13 +2406,13 @@ namespace ZallaRia {
         private ZallaRia.bean.TransferInfoBean callbackTransferInfo(ZallaRia.bean.TcpArgBean bean) {
             TransferInfoBean tib = null;
             switch(bean.Msg) {
-                case Const.TcpMsgEvent.START_SEND_FILE:                
-                case Const.TcpMsgEvent.START_SEND_MULTIFILE:
+                case Const.TcpMsgEvent.REGISTER_SEND_FILE:                
+                case Const.TcpMsgEvent.REGISTER_SEND_FILELIST:
                     mTransferMgr.put("S", (TransferInfoBean)bean.Obj1);
                     break;
 
-                case Const.TcpMsgEvent.START_RECEIVE_MULTIFILE:
-                case Const.TcpMsgEvent.START_RECEIVE_MULTIDRM:
+                case Const.TcpMsgEvent.REGISTER_RECEIVE_FILELIST:
+                case Const.TcpMsgEvent.REGISTER_RECEIVE_FILE:
                     mTransferMgr.put("R", (TransferInfoBean)bean.Obj1);
                     break;
 
@@ -2420,12 +2420,12 @@ namespace ZallaRia {
                     tib = mTransferMgr.get(bean.Str, (TransferInfoBean)bean.Obj1);
                     break;
 
-                case Const.TcpMsgEvent.RECEIVE_BUSY:
+                case Const.TcpMsgEvent.NOTICE_RECEIVING_DUPLICATE:
                     showMessageBox(Properties.Resources.label_receiver_to_receive_fail);
                     break;
 
-                case Const.TcpMsgEvent.RECEIVE_CANCEL:
-                    mServerMgr.setState(Const.ServerEvent.TCP_NORMAL);
+                case Const.TcpMsgEvent.ERROR_RECEIVE_FILE:
+                    mServerMgr.setState(Const.TCPState.NORMAL);
 
                     if(mImageLoader != null) {
                         mImageLoader.stopThread(categoryIndex);
@@ -2560,7 +2560,7 @@ namespace ZallaRia {
         }
 
         private void showLoadingProgress(Boolean bShow) {
-            if(bShow == mPopupMgr.isVisible(Const.DlgNumber.DG_LOADING)) {
+            if(bShow == mPopupMgr.isVisible(PopupManager.POPUP_LOADING)) {
                 return;
             }
 
@@ -2568,9 +2568,9 @@ namespace ZallaRia {
                 categoryPanel.setLoading(bShow);
                 this.Invoke((MethodInvoker)delegate {
                     if(bShow) {
-                        mPopupMgr.show(Const.DlgNumber.DG_LOADING);
+                        mPopupMgr.show(PopupManager.POPUP_LOADING);
                     } else {
-                        mPopupMgr.setVisible(Const.DlgNumber.DG_LOADING, false);
+                        mPopupMgr.setVisible(PopupManager.POPUP_LOADING, false);
                     }
                 });
             } catch(Exception) {
@@ -2580,8 +2580,8 @@ namespace ZallaRia {
         private void showMessageBoxFileNotFound(String msg) {
             DialogResult dr = DialogResult.Cancel;
             this.Invoke((MethodInvoker)delegate {
-                if(!mPopupMgr.isVisible(Const.DlgNumber.DG_ERROR)) {
-                    dr = mPopupMgr.show(Const.DlgNumber.DG_ERROR, msg);
+                if(!mPopupMgr.isVisible(PopupManager.POPUP_WARNING)) {
+                    dr = mPopupMgr.show(PopupManager.POPUP_WARNING, msg);
                     if(dr == DialogResult.OK) {
                         threadUIDelegate(Const.ThreadEvent.SEARCH_FILE_DONE, null, null, null);
                     }
@@ -2591,8 +2591,8 @@ namespace ZallaRia {
 
         private void showMessageBox(String msg) {
             this.Invoke((MethodInvoker)delegate {
-                if(!mPopupMgr.isVisible(Const.DlgNumber.DG_ERROR)) {
-                    mPopupMgr.show(Const.DlgNumber.DG_ERROR, msg);
+                if(!mPopupMgr.isVisible(PopupManager.POPUP_WARNING)) {
+                    mPopupMgr.show(PopupManager.POPUP_WARNING, msg);
                 }
             });
         }
@@ -2622,7 +2622,7 @@ namespace ZallaRia {
                             showMessageBox(Properties.Resources.label_file_not_found);
                             listViewController.deleteItem(imageListView.SelectedItems[0].FileName);
                             if(listViewController.isEmpty()) {
-                                mPopupMgr.show(Const.DlgNumber.DG_NO_FILE);
+                                mPopupMgr.show(PopupManager.POPUP_NOFILE);
                             }
                         } else {
                             if(hostPanel.ActiveHost == null || hostPanel.ActiveHost.HEADER.getUid().Equals(mMyInfoBean.getUid())){
@@ -2735,7 +2735,7 @@ namespace ZallaRia {
 
                     if(topPanel.getSelected(CommCtrl.Id.ID_STREAM)) {
                         String host = header.getIp();
-                        int port = Const.PORTNUM_HTTPVIDEO;
+                        int port = Const.Port.HTTP_SERVER;
 
                         String url = "http://" + host + ":" + port + strFilename;
                         if(strFilename.Contains("/"))
@@ -2780,7 +2780,7 @@ namespace ZallaRia {
                 if(header.getUid().Equals(mHeader.getUid())) {
                     BtnPopup popup = new BtnPopup(this, Properties.Resources.title_file_delete_dialog, Properties.Resources.msg_file_delete_dialog);
                     
-                    DialogResult res = MaskedDialog.ShowWarningDialog(this, popup, Const.DlgNumber.DG_DELETE);
+                    DialogResult res = MaskedDialog.ShowWarningDialog(this, popup, Const.DialogyType.DELETE);
                     if(res == DialogResult.OK) {
                         foreach(ImageListViewItem item in imageListView.SelectedItems) {
                             FileInfo fi = new FileInfo(item.FileName);
@@ -2813,16 +2813,16 @@ namespace ZallaRia {
                         }
 
                         if(imageListView.Items.Count == 0) {
-                            mPopupMgr.setVisible(Const.DlgNumber.DG_NO_FILE, true);
+                            mPopupMgr.setVisible(PopupManager.POPUP_NOFILE, true);
                         }
                     }
                     
                 } else {
                     String deviceId = Utils.getDeviceId(header);
-                    if(deviceId.Equals(Const.ANDROID_DEVICE_ID)){
+                    if(deviceId.Equals(Const.DeviceId.CP)){
                         BtnPopup popup = new BtnPopup(this, Properties.Resources.title_file_delete_dialog, Properties.Resources.msg_file_delete_dialog);
 
-                        DialogResult res = MaskedDialog.ShowWarningDialog(this, popup, Const.DlgNumber.DG_DELETE);
+                        DialogResult res = MaskedDialog.ShowWarningDialog(this, popup, Const.DialogyType.DELETE);
                         if(res == DialogResult.OK) {
                             List<String> nameList = new List<String>();
                             List<String> idList = new List<String>();
@@ -2861,7 +2861,7 @@ namespace ZallaRia {
                         arg.EventID = CommCtrl.EventId.DRAGDROP;
                         arg.Data = hostPanel.ActiveHost.HEADER;
                         arg.Arg = files;
-                        hostPanelEventHandler(arg, Const.AdapterEventID.CLICKED_DELETE);
+                        hostPanelEventHandler(arg, Const.HostPanelMsg.HOST_DRAGDROP);
                     }
                 }                
             } else if(args.Control && args.KeyCode == Keys.A) {
@@ -2927,9 +2927,9 @@ namespace ZallaRia {
                         if(badFormat) {
                             this.Invoke((MethodInvoker)delegate {
                                 if(copyList.Count == 0) {
-                                    mPopupMgr.show(Const.DlgNumber.DG_EXIT, Properties.Resources.label_cannot_copy_type_warning);                                
+                                    mPopupMgr.show(PopupManager.POPUP_WARNING, Properties.Resources.label_cannot_copy_type_warning);                                
                                 } else {
-                                    mPopupMgr.show(Const.DlgNumber.DG_EXIT, Properties.Resources.label_cannot_copy_type_warning_1);
+                                    mPopupMgr.show(PopupManager.POPUP_WARNING, Properties.Resources.label_cannot_copy_type_warning_1);
                                 }
                             });
 
@@ -2945,9 +2945,9 @@ namespace ZallaRia {
                             msg = String.Format(Properties.Resources.label_copy_question_files, count);
                         }
 
-                        if(!mPopupMgr.isVisible(Const.DlgNumber.DG_FILE_COPY)) {
+                        if(!mPopupMgr.isVisible(PopupManager.POPUP_COPY_START)) {
                             this.Invoke((MethodInvoker)delegate {
-                                mPopupMgr.show(Const.DlgNumber.DG_FILE_COPY, msg);
+                                mPopupMgr.show(PopupManager.POPUP_COPY_START, msg);
                             });
 
                             Preference param = new Preference();
@@ -2963,7 +2963,7 @@ namespace ZallaRia {
                     }
                 } else {
                     this.Invoke((MethodInvoker)delegate {
-                        mPopupMgr.show(Const.DlgNumber.DG_EXIT, Properties.Resources.label_copy_err_msg);
+                        mPopupMgr.show(PopupManager.POPUP_WARNING, Properties.Resources.label_copy_err_msg);
                     });
                 }
             }
@@ -2992,7 +2992,7 @@ namespace ZallaRia {
             if(hostPanel.ActiveHost != null) {
                 Header header = hostPanel.ActiveHost.HEADER;
                 if(!header.getUid().Equals(mMyInfoBean.getUid())) {
-                    if(mCotentListThread != null && mCotentListThread.ThreadState == System.Threading.ThreadState.Stopped && !mPopupMgr.isVisible(Const.DlgNumber.DG_LOADING) && imageListView.getLastIndex() == hostContentList.Count - 1) {
+                    if(mCotentListThread != null && mCotentListThread.ThreadState == System.Threading.ThreadState.Stopped && !mPopupMgr.isVisible(PopupManager.POPUP_LOADING) && imageListView.getLastIndex() == hostContentList.Count - 1) {
                         String strStartFilename = "";
                         int nCount = hostContentList.Count;
                         mCotentListThread = new Thread(new ThreadStart(new ContentListClient(mHeader, header, categoryIndex, strStartFilename, nCount).run));
@@ -3036,7 +3036,7 @@ namespace ZallaRia {
             int count = imageListView.SelectedItems.Count;
 
             if(count > 1) {
-                topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.CHECK_BUTTON_STATUS_OFF); 
+                topPanel.setSelected(CommCtrl.Id.ID_STREAM, Const.Default.FILE); 
             } else {
                 topPanelSendBtnUpdate();
             }
@@ -3045,7 +3045,7 @@ namespace ZallaRia {
         private void imageListLastIndexChanged(Object sender, ItemClickEventArgs arg) {
             Console.WriteLine("FirstIndex = "+(arg.Location.X)+" , LastIndex = "+(arg.Location.Y));
             if(imageListView.Items.Count != 0) {
-                mPopupMgr.setVisible(Const.DlgNumber.DG_NO_FILE, false);
+                mPopupMgr.setVisible(PopupManager.POPUP_NOFILE, false);
             }
 
             int point = arg.Location.Y;
@@ -3055,12 +3055,12 @@ namespace ZallaRia {
             
             Dictionary<string, object> dcMap = new Dictionary<string, object>();
             if(hostPanel.ActiveHost.HEADER.getUid().Equals(mMyInfoBean.getUid())) {
-                int currentPageCnt = (point + 1) / Const.CONTENTS_COUNT;
+                int currentPageCnt = (point + 1) / Const.LOCAL_CONTENTLIST_RANGE_COUNT;
                 if(mLastPageCnt != currentPageCnt)
                 {
                     mLastPageCnt = currentPageCnt;
 
-                    if(imageListView.getLastIndex() > currentPageCnt * Const.CONTENTS_COUNT){
+                    if(imageListView.getLastIndex() > currentPageCnt * Const.LOCAL_CONTENTLIST_RANGE_COUNT){
                         Console.WriteLine("skip");
                     }else{
                         mLocalContentListUiThread = new Thread(new ParameterizedThreadStart(DoWork));
@@ -3089,8 +3089,8 @@ namespace ZallaRia {
                 }
 
                 if(hostContentList.Count > 0) {
-                    int lastPageCnt = hostContentList.Count / Const.CONTENTS_COUNT;
-                    int currentPageCnt = (point + 1) / Const.CONTENTS_COUNT;
+                    int lastPageCnt = hostContentList.Count / Const.LOCAL_CONTENTLIST_RANGE_COUNT;
+                    int currentPageCnt = (point + 1) / Const.LOCAL_CONTENTLIST_RANGE_COUNT;
                     if (((point + 1) >= hostContentList.Count && RequestRemoteLastPage!=hostContentList.Count)) {
                         RequestRemoteLastPage = hostContentList.Count;
                         String strStartFilename = "";

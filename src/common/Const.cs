@@ -30,6 +30,34 @@ namespace ZallaRia.common
         public const int NETWORK_CHANGE_TIME = 3000;
 
         public const int DISTROY_TIME = 2000;
+
+        /// <summary>
+        /// Category numbers; they go over the wire as text and match CategoryPanel and LocalFileList.
+        /// </summary>
+        public const int CATEGORY_IMAGE = 1;
+        public const int CATEGORY_MUSIC = 2;
+        public const int CATEGORY_VIDEO = 3;
+        public const int CATEGORY_DOCUMENT = 5;
+        public const int CATEGORY_ARCHIEVE = 6;
+
+        public const int THUMB_SIZE = 190;
+        public const int Progress_MAX = 100;
+        public const string DEFAULT_THUMBNAIL_NOTIFY = "0";
+        public const string REGISTER_POSTFIX = Path.TEMP_EXT_COPY;
+
+        public class Category
+        {
+            public const string IMAGE = Mimetype.MIMETYPE_IMAGE;
+            public const string MUSIC = Mimetype.MIMETYPE_MUSIC;
+            public const string VIDEO = Mimetype.MIMETYPE_VIDEO;
+            public const string DOCUMENT = "document";
+            public const string ARCHIVE = "archive";
+        }
+
+        public class ThreadEvent
+        {
+            public const int SEARCH_FILE_DONE = 403;
+        }
         
         /// <summary>
         /// CHECK_CERTIFICATION, DPI_WEIGHT, COLOR_THUMB_BACKGROUND and bLogFile are writable
@@ -37,7 +65,7 @@ namespace ZallaRia.common
         /// </summary>
         public static bool CHECK_CERTIFICATION = true;
         
-        public static double DPI_WEIGHT = 1.0; //현재 화면의 DPI에 따른 UI 가중치
+        public static float DPI_WEIGHT = 1.0f; //현재 화면의 DPI에 따른 UI 가중치
 
         public static Color COLOR_THUMB_BACKGROUND = System.Drawing.Color.FromArgb(24, 27, 28);
         public static bool bLogFile = false;
@@ -113,6 +141,7 @@ namespace ZallaRia.common
             public const int DG_SEARCH  = 4;
             public const int DG_NETWORK_SEARCH = 5;
             public const int DG_CERTIFICATION_PASS = 6;
+            public const int DG_SET_THREADCOUNT = 7;
         }
 
         public class DialogyType
@@ -511,6 +540,7 @@ namespace ZallaRia.common
 
             public const int TRANSFERING_CANCEL = TCP_MSG_EVENT_BASE + 21;  //CANCEL SHORT_MSG
             public const int RECEIVE_SHARE_CANCEL = TCP_MSG_EVENT_BASE + 22;  //CANCEL Receive SHORT_MSG
+            public const int START_RECEIVE_IMAGE = TCP_MSG_EVENT_BASE + 23;
 
             public const int RECEIVER_IS_BUSY = TCP_MSG_EVENT_BASE + 40;  //RECEIVER CANNOT RECEIVING
             public const int ERROR_SEND_FILE = TCP_MSG_EVENT_BASE + 50;

@@ -108,7 +108,7 @@ public class FileCopier
                             });
                         }
 
-                        if (mCopyType.CopyType == CopyTypeBean.COPY_RENAME)
+                        if (mCopyType.CopyType == Const.CopyType.RENAME)
                         {
                             tmpDestPath = Utils.rename(destPath, fromFile.Name);
 
@@ -124,7 +124,7 @@ public class FileCopier
                             copiedFilenames.Add(tmpDestPath);
                             mCopyingList.Remove(tmpDestPath);
                         }
-                        else if (mCopyType.CopyType == CopyTypeBean.COPY_REPLACE)
+                        else if (mCopyType.CopyType == Const.CopyType.REPLACE)
                         {
                             // Source and destination are the same file, so deleting it first would
                             // destroy the source; the file is skipped and gets no category.
@@ -144,12 +144,12 @@ public class FileCopier
                             copiedFilenames.Add(tmpFile.FullName);
                             mCopyingList.Remove(tmpFile.FullName);
                         }
-                        else if (mCopyType.CopyType == CopyTypeBean.NOT_COPY)
+                        else if (mCopyType.CopyType == Const.CopyType.DONT_COPY)
                         {
                             // Skipped files are not counted in categoryList.
                             continue;
                         }
-                        else if (mCopyType.CopyType == CopyTypeBean.COPY_ALL)
+                        else if (mCopyType.CopyType == Const.CopyType.NONE)
                         {
                             // Ends the loop, so the remaining files are not processed, but Files
                             // is still set from what was copied so far.

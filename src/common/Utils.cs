@@ -173,7 +173,7 @@ namespace ZallaRia.common
                 {
                     size = 111;
                 }
-                Const.DPI_WEIGHT = 96.0 / (double)size;
+                Const.DPI_WEIGHT = 96f / size;
                 Console.WriteLine(" Const.DPI_WEIGHT = " + Const.DPI_WEIGHT);
             }
         }
@@ -311,7 +311,7 @@ namespace ZallaRia.common
                 uid = currTime.Substring(0, 12);
                 if (pref.Uid.Equals("000000000000"))
                 {
-                    pref.update(Preference.Num.UID, uid);
+                    pref.update(Const.SettingIndex.UID, uid);
                 }
             } 
             else
@@ -335,63 +335,63 @@ namespace ZallaRia.common
         {
             string str = string.Empty;
             Preference pref = new Preference();
-            if (key == Preference.Num.NAME)
+            if (key == Const.SettingIndex.NAME)
             {
                 str = pref.Name;
             }
-            else if (key == Preference.Num.PASSWORD)
+            else if (key == Const.SettingIndex.PASSWORD)
             {
                 str = pref.Password;
             }
-            else if (key == Preference.Num.THUMBPATH)
+            else if (key == Const.SettingIndex.THUMBNAIL)
             {
                 str = pref.Thumbpath;
             }
-            else if (key == Preference.Num.ROOT_PATH)
+            else if (key == Const.SettingIndex.ROOT)
             {
                 str = pref.Rootpath;
             }
-            else if (key == Preference.Num.DOWNDIR)
+            else if (key == Const.SettingIndex.DOWNLOAD)
             {
                 str = pref.Downpath;
             }
-            else if (key == Preference.Num.MODE_IMAGE)
+            else if (key == Const.SettingIndex.SEND_MODE_IMAGE)
             {
                 str = pref.ModeImage;
             }
-            else if (key == Preference.Num.MODE_MUSIC)
+            else if (key == Const.SettingIndex.SEND_MODE_MUSIC)
             {
                 str = pref.ModeMusic;
             }
-            else if (key == Preference.Num.MODE_VIDEO)
+            else if (key == Const.SettingIndex.SEND_MODE_VIDEO)
             {
                 str = pref.ModeVideo;
             }
-            else if (key == Preference.Num.SHARE_IMAGE)
+            else if (key == Const.SettingIndex.SHARE_IMAGE)
             {
                 str = pref.ShareImage;
             }
-            else if (key == Preference.Num.SHARE_MUSIC)
+            else if (key == Const.SettingIndex.SHARE_MUSIC)
             {
                 str = pref.ShareMusic;
             }
-            else if (key == Preference.Num.SHARE_VIDEO)
+            else if (key == Const.SettingIndex.SHARE_VIDEO)
             {
                 str = pref.ShareVideo;
             }
-            else if (key == Preference.Num.SHARE_DOCUMENT)
+            else if (key == Const.SettingIndex.SHARE_DOCUMENT)
             {
                 str = pref.ShareDocument;
             }
-            else if (key == Preference.Num.SHARE_ARCHIVE)
+            else if (key == Const.SettingIndex.SHARE_ARCHIVE)
             {
                 str = pref.ShareArchive;
             }
-            else if (key == Preference.Num.UID)
+            else if (key == Const.SettingIndex.UID)
             {
                 str = pref.Uid;
             }
-            else if (key == Preference.Num.CERTFICATION)
+            else if (key == Const.SettingIndex.CERTIFICATION)
             {
                 str = pref.Certification;
             }
@@ -565,7 +565,7 @@ namespace ZallaRia.common
                     {
                         switch (mimetype)
                         {
-                            case Const.IMAGE:
+                            case Const.CATEGORY_IMAGE:
                                 if (str.Contains("image"))
                                 {                                    
                                     if (offset == 0)
@@ -603,7 +603,7 @@ namespace ZallaRia.common
                                 }                               
                                 break;
 
-                            case Const.MUSIC:
+                            case Const.CATEGORY_MUSIC:
                                 if (str.Contains("audio"))
                                 {
                                     // Here offset is a page number: offset 2 keeps matches with
@@ -619,7 +619,7 @@ namespace ZallaRia.common
                                 }
                                 break;
 
-                            case Const.VIDEO:
+                            case Const.CATEGORY_VIDEO:
                                 if (str.Contains("video"))
                                 {
                                     if (offset * 50 <= cnt && cnt < ((offset + 1) * 50))
@@ -634,7 +634,7 @@ namespace ZallaRia.common
                                 break;
 
 
-                            case Const.DOCUMENT:
+                            case Const.CATEGORY_DOCUMENT:
                                 if (str.Contains("msword") || str.Contains("doc") || str.Contains("xls") || str.Contains("pdf") || str.Contains("ppt") || str.Contains("htm") || str.Contains("text"))
                                 {
                                     if (offset * 50 <= cnt && cnt < ((offset + 1) * 50))
@@ -647,7 +647,7 @@ namespace ZallaRia.common
                                     continue;
                                 }
                                 break;
-                            case Const.ARCHIVE:
+                            case Const.CATEGORY_ARCHIEVE:
                                 if (str.Contains("application") && (str.Contains("zip") || str.Contains("compress")))
                                 {
                                     if (offset * 50 <= cnt && cnt < ((offset + 1) * 50))
@@ -700,7 +700,7 @@ namespace ZallaRia.common
         /// </summary>
         public static int getCategoryIndex(string filename)
         {
-            int category = Const.IMAGE;
+            int category = Const.CATEGORY_IMAGE;
 
             string extension = Utils.getExt(filename);
             
@@ -708,15 +708,15 @@ namespace ZallaRia.common
            
             if (type.Contains("image"))
             {
-                category = Const.IMAGE;
+                category = Const.CATEGORY_IMAGE;
             }
             else if((type.Contains("music")) ||(type.Contains("audio"))) 
             {
-                category = Const.MUSIC;
+                category = Const.CATEGORY_MUSIC;
             }
             else if (type.Contains("video"))
             {                
-                category = Const.VIDEO;
+                category = Const.CATEGORY_VIDEO;
             }
             else if ((type.Equals("application/x-hwp")) ||
                      (type.Equals("application/msword")) ||
@@ -727,11 +727,11 @@ namespace ZallaRia.common
                      (type.Equals("application/txt"))
                 )
             {
-                category = Const.DOCUMENT;
+                category = Const.CATEGORY_DOCUMENT;
             }
             else if ((type.Equals("application/zip")) || (type.Equals("application/apk")))
             {
-                category = Const.ARCHIVE;
+                category = Const.CATEGORY_ARCHIEVE;
             }
             return category;            
         }
@@ -943,7 +943,7 @@ namespace ZallaRia.common
         {
             long result = 0;
 
-            if (categoryIndex == Const.MUSIC)
+            if (categoryIndex == Const.CATEGORY_MUSIC)
             {
                 try
                 {
@@ -955,7 +955,7 @@ namespace ZallaRia.common
                 {
                 }
             }
-            else if (categoryIndex == Const.VIDEO)
+            else if (categoryIndex == Const.CATEGORY_VIDEO)
             {
                 WMPLib.WindowsMediaPlayer wmp = new WMPLib.WindowsMediaPlayerClass();
                 WMPLib.IWMPMedia m = wmp.newMedia(filepath);
@@ -1269,7 +1269,7 @@ namespace ZallaRia.common
                     subDirs = Directory.GetDirectories(currentDir);
                     DirectoryInfo Dir = new DirectoryInfo(currentDir);
                     FileInfo[] allfiles = null;
-                    if (hostMimetype == Const.IMAGE)
+                    if (hostMimetype == Const.CATEGORY_IMAGE)
                     {
                         string[] strArr = new string[]{"*.jpg","*.jpeg","*.gif","*.bmp","*.png","*.tif"}; 
                         // AllDirectories means each folder's scan also sees every file in its
@@ -1277,13 +1277,13 @@ namespace ZallaRia.common
                         // popped, which the retList.Contains check below filters out.
                         allfiles = strArr.SelectMany((string i) => Dir.GetFiles(i, SearchOption.AllDirectories)).ToArray();
                     }
-                    else if (hostMimetype == Const.MUSIC)
+                    else if (hostMimetype == Const.CATEGORY_MUSIC)
                     {
                         string[] strArr = new string[]{"*.mp3","*.wma","*.wav","*.flac","*.m4a","*.alac","*.ale"}; 
                         allfiles = (from p in strArr.SelectMany((string i) => Dir.GetFiles(i, SearchOption.AllDirectories)).Distinct()
                         orderby p.CreationTime select p).ToArray();                        
                     }
-                    else if (hostMimetype == Const.VIDEO)
+                    else if (hostMimetype == Const.CATEGORY_VIDEO)
                     {
                         string[] strArr = new string[]{"*.avi", "*.mpg","*.mpeg","*.mpe","*.wmv","*.asf","*.asx","*.flv","*.mov","*.mkv",
                                                        "*.dat","*.divx","*.ogm","*.k3g","*.mp4", "*.3gp","*.ts","*.3gpp"}; 
@@ -1291,14 +1291,14 @@ namespace ZallaRia.common
                                     orderby p.CreationTime select p).ToArray();                        
 
                     }
-                    else if (hostMimetype == Const.DOCUMENT)
+                    else if (hostMimetype == Const.CATEGORY_DOCUMENT)
                     {
                         string[] strArr = new string[]{"*.hwp", "*.doc","*.docx","*.ppt","*.pptx","*.xls","*.xlsx","*.htm","*.html"
                                                         ,"*.pdf","*.txt","*.smi","*.srt"}; 
                         allfiles = (from p in strArr.SelectMany((string i) => Dir.GetFiles(i, SearchOption.AllDirectories)).Distinct()
                                     orderby p.CreationTime select p).ToArray();                        
                     }
-                    else if(hostMimetype == Const.ARCHIVE)
+                    else if(hostMimetype == Const.CATEGORY_ARCHIEVE)
                     {
                         string[] strArr = new string[]{"*.zip", "*.rar","*.alz","*.tar","*.apk"}; 
                         allfiles = (from p in strArr.SelectMany((string i) => Dir.GetFiles(i, SearchOption.AllDirectories)).Distinct()
