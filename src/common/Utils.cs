@@ -203,15 +203,12 @@ namespace ZallaRia.common
         }
 
         /// <summary>
-        /// Returns everything up to and including the first backslash, so "D:\Share\x" gives "D:\".
-        /// A path with no backslash gives an empty string.
+        /// Returns the root of the path, so "D:\Share\x" gives "D:\".
         /// </summary>
         public static string getShareDrive(string path)
         {
 
-            int idx = path.IndexOf(@"\", 0);
-
-            return path.Substring(0, idx + 1);
+            return Path.GetPathRoot(path);
         }
 
         /// <summary>
@@ -967,8 +964,8 @@ namespace ZallaRia.common
         {
             string url = string.Empty;
             string str = filepath.Replace(@"\", @"//");
-            // Assumes the path starts with a drive letter and colon.
-            str = str.Substring(2, str.Length - 2);
+            // Drops the drive: the path's root without its separator.
+            str = str.Substring(Path.GetPathRoot(filepath).TrimEnd(Path.DirectorySeparatorChar).Length);
             str = Uri.EscapeUriString(str);
             str = str.Replace(@"//", @"/");
             url += "http://" + ip + ":" + port + str;
