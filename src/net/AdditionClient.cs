@@ -71,9 +71,10 @@ namespace ZallaRia.net
                     remaining -= n;
                 }
                 ms.Flush();
-                // ms is left open for as long as the Bitmap is in use. An empty stream throws here
-                // and leaves the picture null.
-                bean.setThumb(new Bitmap(ms));
+                // ms is left open for as long as the image is in use. Image.FromStream throws on an
+                // empty or broken reply, which leaves the picture null; under Mono new Bitmap(ms)
+                // would not throw there.
+                bean.setThumb(Image.FromStream(ms));
             }
             catch (SocketException e)
             {
