@@ -81,12 +81,12 @@ namespace ZallaRia {
                 Console.WriteLine("app name = "+Application.ProductName);
 
                 // 공유폴더
-                if(!Directory.Exists(@"C:\PriroRio")) {
-                    System.IO.Directory.CreateDirectory(@"C:\PriroRio");
+                if(!Directory.Exists(Const.Path.ROOT)) {
+                    System.IO.Directory.CreateDirectory(Const.Path.ROOT);
                 }
                 // 다운로드폴더
-                if(!Directory.Exists(@"C:\PriroRio\Download")) {
-                    System.IO.Directory.CreateDirectory(@"C:\PriroRio\Download");
+                if(!Directory.Exists(Const.Path.DOWNLOAD)) {
+                    System.IO.Directory.CreateDirectory(Const.Path.DOWNLOAD);
                 }
                 
                 initLayout();
@@ -984,11 +984,11 @@ namespace ZallaRia {
         }
 
         private void hostPanelEventHandler(Object obj, int message) {
-            if(!System.IO.Directory.Exists(@"C:\PriroRio")) {
-                System.IO.Directory.CreateDirectory(@"C:\PriroRio");
+            if(!System.IO.Directory.Exists(Const.Path.ROOT)) {
+                System.IO.Directory.CreateDirectory(Const.Path.ROOT);
             }
-            if(!System.IO.Directory.Exists(@"C:\PriroRio\Download")) {
-                System.IO.Directory.CreateDirectory(@"C:\PriroRio\Download");
+            if(!System.IO.Directory.Exists(Const.Path.DOWNLOAD)) {
+                System.IO.Directory.CreateDirectory(Const.Path.DOWNLOAD);
             }
 
             switch(message) {
@@ -1357,11 +1357,11 @@ namespace ZallaRia {
 
         // 신규컨텐츠 대겣으로 리스트 요청
         public void categoryEventHandler(int updateIndex) {
-            if(!System.IO.Directory.Exists(@"C:\PriroRio")) {
-                System.IO.Directory.CreateDirectory(@"C:\PriroRio");
+            if(!System.IO.Directory.Exists(Const.Path.ROOT)) {
+                System.IO.Directory.CreateDirectory(Const.Path.ROOT);
             }
-            if(!System.IO.Directory.Exists(@"C:\PriroRio\Download")) {
-                System.IO.Directory.CreateDirectory(@"C:\PriroRio\Download");
+            if(!System.IO.Directory.Exists(Const.Path.DOWNLOAD)) {
+                System.IO.Directory.CreateDirectory(Const.Path.DOWNLOAD);
             }
 
             if(categoryIndex != updateIndex) {

@@ -43,7 +43,8 @@ run)
     d=$(addr $h)
     shift 2
     dir=/tmp/zr-$h
-    mkdir -p $dir/home
+    # each host has its own drive: its share folder /PriroRio is $dir/PriroRio, bound in its mount namespace
+    mkdir -p $dir/home $dir/PriroRio /PriroRio
     sh "$(dirname "$0")/seed-registry.sh" $dir/home
     # Xvfb runs in the host's namespace, outside the PID namespace of CMD, until lan.sh down
     if ! [ -f $dir/xvfb.pid ] || ! kill -0 $(cat $dir/xvfb.pid) 2>/dev/null; then
@@ -58,7 +59,7 @@ run)
     echo ":$d"
     cd $dir
     exec ip netns exec zr-$h env HOME=$dir/home DISPLAY=:$d MONO_IOMAP=all \
-        unshare --pid --fork --mount-proc "$@"
+        unshare --pid --fork --mount-proc sh -c 'mount --bind "$0" /PriroRio && exec "$@"' $dir/PriroRio "$@"
     ;;
 down)
     for h in $HOSTS lan; do

@@ -1,4 +1,5 @@
 using System;
+using ZallaRia.common;
 using System.Linq;
 using Microsoft.Win32;
 using System.Windows.Forms;
@@ -15,8 +16,8 @@ namespace ZallaRia.bean
         private String name = "PC";
         private String password = "0000";
         private String thumbpath = "DEFAULT_THUMBNAIL";
-        private String rootpath = "C:\\PriroRio";
-        private String downpath = "C:\\PriroRio\\Download";
+        private String rootpath = Const.Path.ROOT;
+        private String downpath = Const.Path.DOWNLOAD;
         private String modeImage = "0";
         private String modeMusic = "0";
         private String modeVideo = "0";
@@ -254,8 +255,8 @@ namespace ZallaRia.bean
             findData.Name = (String)infoKey.GetValue("Name", "PC");
             findData.Password = (String)infoKey.GetValue("Sub", "0000");
             findData.Thumbpath = (String)infoKey.GetValue("Thumbnail", "DEFAULT_THUMBNAIL");
-            findData.Rootpath = (String)infoKey.GetValue("Root", "C:\\PriroRio");
-            findData.Downpath = (String)infoKey.GetValue("Download", "C:\\PriroRio\\Download");
+            findData.Rootpath = (String)infoKey.GetValue("Root", Const.Path.ROOT);
+            findData.Downpath = (String)infoKey.GetValue("Download", Const.Path.DOWNLOAD);
             findData.ModeImage = (String)infoKey.GetValue("ModeImage", (String)"0");
             findData.ModeMusic = (String)infoKey.GetValue("ModeMusic", (String)"0");
             findData.ModeVideo = (String)infoKey.GetValue("ModeVideo", (String)"0");
@@ -276,14 +277,14 @@ namespace ZallaRia.bean
             name = (String)infoKey.GetValue("Name", "PC");
             password = (String)infoKey.GetValue("Sub", "0000");
             thumbpath = (String)infoKey.GetValue("Thumbnail", "DEFAULT_THUMBNAIL");
-            rootpath = (String)infoKey.GetValue("Root", "C:\\PriroRio");
-            downpath = (String)infoKey.GetValue("Download", "C:\\PriroRio\\Download");
+            rootpath = (String)infoKey.GetValue("Root", Const.Path.ROOT);
+            downpath = (String)infoKey.GetValue("Download", Const.Path.DOWNLOAD);
             // Keeps the download folder inside the root. Example: root "D:\Share" with download
             // "C:\PriroRio\Download" becomes "D:\Share\Download", which is written back. This is a
             // substring test, not a prefix test.
             if (!downpath.Contains(rootpath))
             {
-                downpath = rootpath + "\\Download";
+                downpath = System.IO.Path.Combine(rootpath, "Download");
                 infoKey.SetValue("Download", downpath);
             }
             modeImage = (String)infoKey.GetValue("ModeImage", "0");
@@ -316,21 +317,21 @@ namespace ZallaRia.bean
             if (!System.IO.Directory.Exists(rootpath))
             {
                 isCheck = false;
-                rootpath = "C:\\PriroRio";
+                rootpath = Const.Path.ROOT;
                 if (!System.IO.Directory.Exists(rootpath))
                 {
                     System.IO.Directory.CreateDirectory(rootpath);
                 }
-                downpath = "C:\\PriroRio\\Download";
+                downpath = Const.Path.DOWNLOAD;
                 if (!System.IO.Directory.Exists(downpath))
                 {
                     System.IO.Directory.CreateDirectory(downpath);
                 }
             }
-            else if (!System.IO.Directory.Exists(rootpath + "\\Download"))
+            else if (!System.IO.Directory.Exists(System.IO.Path.Combine(rootpath, "Download")))
             {
 
-                System.IO.Directory.CreateDirectory(rootpath + "\\Download");
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(rootpath, "Download"));
             }
             return isCheck;
         }

@@ -1,4 +1,5 @@
 using System;
+using ZallaRia.common;
 
 namespace ZallaRia.bean
 {
@@ -12,8 +13,8 @@ namespace ZallaRia.bean
         private String name = "PC";
         private String password = "0000";
         private String thumbpath = "DEFAULT_THUMBNAIL";
-        private String rootpath = "C:\\PriroRio";
-        private String downpath = "C:\\PriroRio\\Download";
+        private String rootpath = Const.Path.ROOT;
+        private String downpath = Const.Path.DOWNLOAD;
         /// <summary>
         /// Mode values default to "0". Share values default to the letters "I", "M", "V", "D" and
         /// "A", as in Preference.

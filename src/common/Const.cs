@@ -114,8 +114,8 @@ namespace ZallaRia.common
             /// ROOT and DOWNLOAD repeat Default.ROOT and Default.DOWNLOAD; a change to one pair
             /// needs the same change in the other.
             /// </summary>
-            public const string ROOT = @"C:\PriroRio";
-            public const string DOWNLOAD = @"C:\PriroRio\Download";
+            public static readonly string ROOT = System.IO.Path.GetFullPath(System.IO.Path.DirectorySeparatorChar + "PriroRio");
+            public static readonly string DOWNLOAD = System.IO.Path.Combine(ROOT, "Download");
             public const string TEMP_EXT = @".wc";
             public const string TEMP_EXT_COPY = @".copy";
             public static string THUMBFILE_PATH = @"\Thumbfile\";
@@ -250,8 +250,8 @@ namespace ZallaRia.common
             public const string PASSWORD = "0000";
             public const string SHARE_DRIVE = @"C:\";
             public const string THUMBNAIL = "DEFAULT_THUMBNAIL";
-            public const string ROOT = @"C:\PriroRio";
-            public const string DOWNLOAD = @"C:\PriroRio\Download";
+            public static readonly string ROOT = Path.ROOT;
+            public static readonly string DOWNLOAD = Path.DOWNLOAD;
             /// <summary>
             /// These strings differ from SendMode: here FILE is "0" and STREAMING is "1", while
             /// SendMode.STREAMING is 0 and SendMode.FILE is 1.
