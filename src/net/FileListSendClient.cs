@@ -175,7 +175,7 @@ namespace ZallaRia.net
                     {
                         if (files != null)
                         {
-                            fileInfo = new FileInfo(files[0]);
+                            fileInfo = new FileInfo(fib1.getFilename());
                         }
                         else
                         {
