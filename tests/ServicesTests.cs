@@ -1,0 +1,66 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using ZallaRia.bean;
+using ZallaRia.common;
+using Xunit;
+
+namespace ZallaRia.Tests
+{
+    // The HTTP server, thumbnails and durations as the program reaches them (through stubs/).
+    [Collection("registry")]
+    public class ServicesTests
+    {
+        [Fact]
+        public void HttpServerStreamsShareFileWholeAndByRange()
+        {
+            string root = Fixtures.NewShare("http");
+            string file = Path.Combine(root, "my clip.mp4");
+            byte[] bytes = Enumerable.Range(0, 100000).Select(i => (byte)(i * 7)).ToArray();
+            File.WriteAllBytes(file, bytes);
+            ServerManager manager = new ServerManager();
+            manager.startHttpServer(ServerManager.SERVER_HTTP, new Preference(), IPAddress.Loopback);
+            try
+            {
+                string url = Utils.getUrlFromFile("127.0.0.1", Const.Port.HTTP_SERVER, file);
+                using (WebClient client = new WebClient())
+                {
+                    Assert.Equal(bytes, client.DownloadData(url));
+                }
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+                request.AddRange(1000, 1999);
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (MemoryStream part = new MemoryStream())
+                {
+                    Assert.Equal(HttpStatusCode.PartialContent, response.StatusCode);
+                    response.GetResponseStream().CopyTo(part);
+                    Assert.Equal(bytes.Skip(1000).Take(1000).ToArray(), part.ToArray());
+                }
+            }
+            finally
+            {
+                manager.stop(ServerManager.SERVER_HTTP);
+            }
+        }
+
+        [Fact]
+        public void ThumbnailOfImageAndNoneForOtherFiles()
+        {
+            string dir = Fixtures.NewShare("thumb");
+            Image thumb = Utils.getThumbnail(Fixtures.Png(Path.Combine(dir, "wide.png"), 400, 200));
+            Assert.NotNull(thumb);
+            Assert.Equal(2.0, (double)thumb.Width / thumb.Height, 1);
+            File.WriteAllText(Path.Combine(dir, "notes.txt"), "text");
+            Assert.Null(Utils.getThumbnail(Path.Combine(dir, "notes.txt")));
+        }
+
+        [Fact]
+        public void DurationOfMusicAndVideo()
+        {
+            string wav = Fixtures.Wav(Path.Combine(Fixtures.NewShare("dur"), "tone.wav"), 3);
+            Assert.Equal(3000, Utils.getDuration(wav, Const.CATEGORY_MUSIC));
+            Assert.Equal(3000, Utils.getDuration(wav, Const.CATEGORY_VIDEO));
+        }
+    }
+}
