@@ -49,8 +49,8 @@ namespace ZallaRia.Tests
         {
             if (bean.Msg == Const.TcpMsgEvent.END_RECEIVE_FILE_ITEM || bean.Msg == Const.TcpMsgEvent.END_RECEIVE_FILE)
             {
-                TransferInfoBean tib = (TransferInfoBean)bean.Obj1;
-                string name = tib.getFibList()[bean.Arg1 - 1].getFilename();
+                List<FileInfoBean> fibs = ((TransferInfoBean)bean.Obj1).getFibList();
+                string name = fibs[bean.Msg == Const.TcpMsgEvent.END_RECEIVE_FILE ? fibs.Count - 1 : bean.Arg1 - 1].getFilename();
                 if (File.Exists(Utils.getTempFilename(name))) File.Move(Utils.getTempFilename(name), name);
             }
             if (bean.Msg == Const.TcpMsgEvent.END_RECEIVE_FILE || bean.Msg == Const.TcpMsgEvent.ERROR_RECEIVE_FILE)

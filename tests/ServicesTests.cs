@@ -49,8 +49,7 @@ namespace ZallaRia.Tests
         {
             string dir = Fixtures.NewShare("thumb");
             Image thumb = Utils.getThumbnail(Fixtures.Png(Path.Combine(dir, "wide.png"), 400, 200));
-            Assert.NotNull(thumb);
-            Assert.Equal(2.0, (double)thumb.Width / thumb.Height, 1);
+            Assert.Equal(new Size(Const.THUMB_SIZE, Const.THUMB_SIZE), thumb.Size);
             File.WriteAllText(Path.Combine(dir, "notes.txt"), "text");
             Assert.Null(Utils.getThumbnail(Path.Combine(dir, "notes.txt")));
         }

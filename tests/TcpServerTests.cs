@@ -13,7 +13,6 @@ namespace ZallaRia.Tests
     [Collection("registry")]
     public class TcpServerTests
     {
-        const string SenderUid = "200000000002";
 
         static MyInfoBean Target()
         {
@@ -25,7 +24,7 @@ namespace ZallaRia.Tests
 
         static FileSendClient Sender(PeerGlue peer, string file)
         {
-            FileSendClient client = new FileSendClient(Target(), new FileInfo(file), SenderUid, "127.0.0.1", Const.CATEGORY_DOCUMENT.ToString());
+            FileSendClient client = new FileSendClient(Target(), new FileInfo(file), PeerGlue.Uid, "127.0.0.1", Const.CATEGORY_DOCUMENT.ToString());
             client.eventHandler = peer.Handle;
             client.setTransferHandler(peer.Transfer);
             return client;
@@ -45,7 +44,7 @@ namespace ZallaRia.Tests
             using (new PeerGlue())
             {
                 Header me = new Header();
-                me.setUid(SenderUid);
+                me.setUid(PeerGlue.Uid);
                 me.setIp("127.0.0.1");
                 Header server = new Header();
                 server.setUid(PeerGlue.Uid);
@@ -83,7 +82,7 @@ namespace ZallaRia.Tests
             foreach (string f in files) File.WriteAllText(f, new string('x', 1000 * files.Length) + f);
             using (PeerGlue peer = new PeerGlue())
             {
-                FileListSendClient client = new FileListSendClient(Target(), files, 0, SenderUid, "127.0.0.1", Const.CATEGORY_DOCUMENT.ToString());
+                FileListSendClient client = new FileListSendClient(Target(), files, 0, PeerGlue.Uid, "127.0.0.1", Const.CATEGORY_DOCUMENT.ToString());
                 client.eventHandler = peer.Handle;
                 client.setTransferHandler(peer.Transfer);
                 client.run(null);

@@ -93,7 +93,7 @@ public class FileCopier
                     FileInfo fromFile = new FileInfo(originalPath);
                     String ext = fromFile.Extension;
 
-                    FileInfo tmpFile = new FileInfo(destPath + "\\" + fromFile.Name);
+                    FileInfo tmpFile = new FileInfo(Path.Combine(destPath, fromFile.Name));
 
                     if (tmpFile.Exists)
                     {

@@ -1382,7 +1382,7 @@ namespace ZallaRia.common
 
             // Only the base name of filename is used, so any folder part in it is dropped before
             // joining.
-            filepath = filepath + @"\" + getBaseName(filename.Trim());
+            filepath = Path.Combine(filepath, getBaseName(filename.Trim()));
             int idx = filepath.LastIndexOf(".") + 1;
             string ext = filepath.Substring(idx, filepath.Length - idx);
             try
