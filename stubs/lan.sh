@@ -55,6 +55,8 @@ run)
             i=$((i + 1))
         done
         tr -d ' ' < /tmp/.X$d-lock > $dir/xvfb.pid
+        # a desktop has a window manager: it keeps dialogs above the windows that own them
+        ip netns exec zr-$h env DISPLAY=:$d openbox > $dir/wm.log 2>&1 < /dev/null &
     fi
     echo ":$d"
     cd $dir
