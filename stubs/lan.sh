@@ -2,17 +2,18 @@
 # Stand-in for a real office LAN (replaces separate Windows PCs and a phone on one Ethernet
 # segment): network namespaces joined by a bridge in namespace zr-lan, subnet 10.77.0.0/24,
 # not connected to this machine's network (no uplink, no NAT, no default route).
-#   lan.sh up                 build the LAN: pc1=10.77.0.11 pc2=10.77.0.12 device=10.77.0.20
+#   lan.sh up                 build the LAN: pc1=10.77.0.11 pc2=10.77.0.12 pc3=10.77.0.13 device=10.77.0.20
 #   lan.sh run HOST CMD...    run CMD in HOST's namespace (own HOME, folder, PID namespace, Xvfb)
 #   lan.sh down               remove the namespaces and every process left in them (Xvfb too)
 set -e
-HOSTS="pc1 pc2 device"
+HOSTS="pc1 pc2 pc3 device"
 
 addr()
 {
     case $1 in
         pc1) echo 11 ;;
         pc2) echo 12 ;;
+        pc3) echo 13 ;;
         device) echo 20 ;;
         *) echo "unknown host $1 (pc1, pc2, device)" >&2; exit 2 ;;
     esac
@@ -75,7 +76,7 @@ down)
     done
     ;;
 *)
-    echo "usage: lan.sh up | run pc1|pc2|device CMD... | down" >&2
+    echo "usage: lan.sh up | run pc1|pc2|pc3|device CMD... | down" >&2
     exit 2
     ;;
 esac
