@@ -2786,8 +2786,7 @@ namespace ZallaRia {
                             FileInfo fi = new FileInfo(item.FileName);
                             if(fi.Exists) {
                                 String strFilename = String.Empty;
-                                int nIdx = fi.FullName.LastIndexOf("\\") + 1;
-                                strFilename = fi.FullName.Substring(fi.FullName.LastIndexOf("\\") + 1, fi.FullName.Length - nIdx);
+                                strFilename = Path.GetFileName(fi.FullName);
                                 if(bottomPanel.ReceiveFilename == null || !bottomPanel.ReceiveFilename.Contains(strFilename)) {                                    
                                     // Copy를 하고 있는지 체크하여 에러팝업 처리..
                                     if(FileCopier.isCopyingFile(fi.FullName)) {

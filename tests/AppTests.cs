@@ -1,0 +1,113 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Manina.Windows.Forms;
+using ZallaRia.bean;
+using ZallaRia.common;
+using ZallaRia.layout;
+using Xunit;
+
+namespace ZallaRia.Tests
+{
+    // The own-machine jobs, through the main window as the program runs it.
+    [Collection("registry")]
+    public class AppTests
+    {
+        static App app;
+
+        static App Running()
+        {
+            if (app == null) app = new App(1);
+            return app;
+        }
+
+        static string[] Listed(App a)
+        {
+            ImageListView grid = a.Get<ImageListView>("imageListView");
+            return grid.Items.Cast<ImageListViewItem>().Select(i => Path.GetFileName(i.FileName)).OrderBy(n => n).ToArray();
+        }
+
+        [Fact]
+        public void StartShowsThisPcAndTrialDays()
+        {
+            App a = Running();
+            HostPanel hosts = a.Get<HostPanel>("hostPanel");
+            Assert.True(App.WaitUntil(() => hosts.ActiveHost != null && new Preference().Uid == hosts.ActiveHost.HEADER.getUid()));
+            Control trial = (Control)typeof(TopPanel).GetField("labelTrial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a.Get<TopPanel>("topPanel"));
+            Assert.Equal("29" + Properties.Resources.label_day, trial.Text);
+            Assert.False(a.Get<PopupManager>("mPopupMgr").isVisible(PopupManager.POPUP_DORTEREL_CERTIFICATION));
+        }
+
+        [Fact]
+        public void CategoryShowsShareFilesOfThatCategory()
+        {
+            App a = Running();
+            Fixtures.Png(Path.Combine(a.Share, "beach.png"), 40, 30);
+            Fixtures.Wav(Path.Combine(a.Share, "song.wav"), 1);
+            a.Ui(() => a.Form.categoryEventHandler(Const.CATEGORY_MUSIC));
+            Assert.True(App.WaitUntil(() => Listed(a).SequenceEqual(new[] { "song.wav" })));
+            a.Ui(() => a.Form.categoryEventHandler(Const.CATEGORY_IMAGE));
+            Assert.True(App.WaitUntil(() => Listed(a).Contains("beach.png") && !Listed(a).Contains("song.wav")));
+        }
+
+        [Fact]
+        public void DroppedFilesAreCopiedIntoShare()
+        {
+            App a = Running();
+            a.Ui(() => a.Form.categoryEventHandler(Const.CATEGORY_IMAGE));
+            string outside = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zr-drop")).FullName;
+            string[] dropped = { Fixtures.Png(Path.Combine(outside, "drop1.png"), 10, 10), Fixtures.Png(Path.Combine(outside, "drop2.png"), 10, 10) };
+            a.Answer(true, DialogResult.OK, "fileDragDrop", null, new DropFileEventArgs(0, dropped));
+            Assert.True(App.WaitUntil(() => File.Exists(Path.Combine(a.Share, "drop1.png")) && File.Exists(Path.Combine(a.Share, "drop2.png"))));
+            Assert.True(App.WaitUntil(() => Listed(a).Contains("drop1.png")));
+        }
+
+        [Fact]
+        public void DeleteKeyRemovesSelectedFilesAfterConfirming()
+        {
+            App a = Running();
+            string doomed = Fixtures.Png(Path.Combine(a.Share, "doomed.png"), 10, 10);
+            a.Ui(() => a.Form.categoryEventHandler(Const.CATEGORY_IMAGE));
+            Assert.True(App.WaitUntil(() => Listed(a).Contains("doomed.png")));
+            a.Ui(() =>
+            {
+                ImageListView grid = a.Get<ImageListView>("imageListView");
+                grid.ClearSelection();
+                grid.Items.Cast<ImageListViewItem>().First(i => i.FileName == doomed).Selected = true;
+            });
+            a.Answer(true, DialogResult.OK, "imageListKeyEventHandler", null, new KeyEventArgs(Keys.Delete));
+            Assert.True(App.WaitUntil(() => !File.Exists(doomed) && !Listed(a).Contains("doomed.png")));
+        }
+
+        [Fact]
+        public void SavedSettingsReachThisPcsAnnouncement()
+        {
+            App a = Running();
+            Preference pref = new Preference();
+            pref.update(Const.SettingIndex.NAME, "Den");
+            pref.update(Const.SettingIndex.PASSWORD, "9876");
+            a.Answer(false, DialogResult.OK, "TopPanelEventHandler", CommCtrl.Id.ID_SETTING, true);
+            Assert.True(App.WaitUntil(() =>
+            {
+                DataBean data = new DataBean();
+                data.setBytes(a.Get<Header>("mHeader").getData());
+                return data.getNickname() == "Den" && data.getPassword() == "9876";
+            }));
+        }
+    
+        [Fact]
+        public void ExpiredTrialKeepsCertificationPopupOpen()
+        {
+            Running();
+            App expired = new App(31);
+            Fixtures.Png(Path.Combine(expired.Share, "waiting.png"), 10, 10);
+            PopupManager popups = expired.Get<PopupManager>("mPopupMgr");
+            Assert.True(App.WaitUntil(() => popups.isVisible(PopupManager.POPUP_DORTEREL_CERTIFICATION)));
+            // Past the device search the popup says "not found" and stays; the list never loads.
+            System.Threading.Thread.Sleep(9000);
+            Assert.True(popups.isVisible(PopupManager.POPUP_DORTEREL_CERTIFICATION));
+            Assert.Empty(Listed(expired));
+        }
+    }
+}
