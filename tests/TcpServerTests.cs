@@ -118,11 +118,10 @@ namespace ZallaRia.Tests
             File.WriteAllBytes(file, new byte[64 * 1024 * 1024]);
             using (PeerGlue peer = new PeerGlue())
             {
-                // The user cancels in the sending popup as soon as progress shows.
+                // The user cancels in the sending popup as soon as its row shows.
                 peer.OnEvent = e =>
                 {
-                    if (e.Msg == Const.TcpMsgEvent.UPDATE_PROGRESS && ((FileInfoBean)e.Obj1).getDirection() == "S")
-                        peer.Transfers.cancel("S", PeerGlue.Uid);
+                    if (e.Msg == Const.TcpMsgEvent.START_SEND_FILE) peer.Transfers.cancel("S", PeerGlue.Uid);
                 };
                 Sender(peer, file).run(null);
                 Assert.True(peer.WaitFor(Const.TcpMsgEvent.ERROR_RECEIVE_FILE));
