@@ -3,8 +3,9 @@
 // content list (49) and deletes (89) on TCP 13852, answers now playing, position and player
 // actions (80, 81, 82) on TCP 13862 for one media item of its folder, and on the command
 // "info <pcIp> <path>" asks a PC's TcpSimple (66) for a music file's information.
-// Its folder stands for the device's storage "/sdcard". Run it inside the LAN stand-in only:
-//   stubs/lan.sh run device mono stubs/device/bin/Debug/net48/Device.exe <ip> <nickname> <folder> [password]
+// Its folder stands for the device's storage "/sdcard". Run it inside the LAN stand-in only, with
+// absolute paths (lan.sh changes the folder); it ends when its input ends (Ctrl-D):
+//   stubs/lan.sh run device mono $PWD/stubs/device/bin/Debug/net48/Device.exe 10.77.0.20 <nickname> <folder> [password]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,8 +67,8 @@ namespace Device
             finder.Start();
             Console.WriteLine("device " + args[1] + " uid " + sUid + " at " + sIp + ", " + ROOT + " = " + sFolder);
 
-            // Runs until its input ends (Ctrl-D). Inside lan.sh's PID namespace it is the init
-            // process, which ignores Ctrl-C and kill without -9.
+            // Inside lan.sh's PID namespace it is the init process, which ignores Ctrl-C and kill
+            // without -9.
             String line;
             while ((line = Console.ReadLine()) != null)
             {
