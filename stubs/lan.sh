@@ -68,7 +68,7 @@ down)
     for h in $HOSTS lan; do
         if ip netns list | grep -qw zr-$h; then
             for p in $(ip netns pids zr-$h); do
-                kill $p 2>/dev/null || true
+                kill -9 $p 2>/dev/null || true
             done
             ip netns del zr-$h
         fi

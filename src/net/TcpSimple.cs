@@ -174,11 +174,10 @@ namespace ZallaRia.net
 
                             Preference preferenceBean = new Preference();
                             String shareRoot = Utils.getShareDrive(preferenceBean.Rootpath);
-                            // This keeps only the drive part before the first backslash of the
-                            // share root and appends the requested name. With a root of "D:\Share"
-                            // and a name of "\Share\a.mp3", the result is "D:\Share\a.mp3". A root
-                            // without a backslash makes Substring throw, which ends the request.
-                            String path = shareRoot.Substring(0, shareRoot.IndexOf("\\"));
+                            // This keeps only the drive part of the share root and appends the
+                            // requested name. With a root of "D:\Share" and a name of
+                            // "\Share\a.mp3", the result is "D:\Share\a.mp3".
+                            String path = shareRoot.TrimEnd(Path.DirectorySeparatorChar);
                             path = path + filename;
 
                             // The existence and containment checks use this FileInfo, built before
