@@ -177,7 +177,7 @@ namespace Manina.Windows.Forms
 
         public ImageListView()
         {
-            SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer
+            SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint
                 | ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
             BackColor = Color.White;
             Items = new ImageListViewItemCollection(this);
