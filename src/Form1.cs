@@ -1059,9 +1059,9 @@ namespace ZallaRia {
                         }
 
                         mCotentListThread = new Thread(new ThreadStart(new ContentListClient(mHeader, selectedHeader, categoryIndex, strStartFilename, categoryRecvCnt).run));
+                        showLoadingProgress(true);
                         mCotentListThread.Start();
 
-                        showLoadingProgress(true);
                     }
                     imageListView.Refresh();
                     break;
@@ -1421,9 +1421,9 @@ namespace ZallaRia {
                 int nCount = 0;
 
                 mCotentListThread = new Thread(new ThreadStart(new ContentListClient(mHeader, hostPanel.ActiveHost.HEADER, categoryIndex, strStartFilename, nCount).run));
+                showLoadingProgress(true);
                 mCotentListThread.Start();
 
-                showLoadingProgress(true);
             }
 
             topPanelSendBtnUpdate();
@@ -2996,10 +2996,10 @@ namespace ZallaRia {
                         String strStartFilename = "";
                         int nCount = hostContentList.Count;
                         mCotentListThread = new Thread(new ThreadStart(new ContentListClient(mHeader, header, categoryIndex, strStartFilename, nCount).run));
+                        showLoadingProgress(true);
                         mCotentListThread.Start();
 
 
-                        showLoadingProgress(true);
                     }
                 }
             }
@@ -3097,9 +3097,9 @@ namespace ZallaRia {
                         int nCount = hostContentList.Count;
 
                         mCotentListThread = new Thread(new ThreadStart(new ContentListClient(mHeader, hostPanel.ActiveHost.HEADER, categoryIndex, strStartFilename, nCount).run));
+                        showLoadingProgress(true);
                         mCotentListThread.Start();
 
-                        showLoadingProgress(true);
                     }
                 }
             }
