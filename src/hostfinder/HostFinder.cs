@@ -12,7 +12,7 @@ namespace ZallaRia.hostfinder
 {
     /// <summary>
     /// Finds the hosts on the LAN over UDP. Every PERIOD ms it broadcasts its own header and drops
-    /// the hosts silent for three periods, unless a transfer with them is still registered. A
+    /// the hosts silent for three periods. A
     /// newcomer gets the own header back as ECHO, so both sides know each other at once.
     /// </summary>
     public class HostFinder
@@ -174,8 +174,8 @@ namespace ZallaRia.hostfinder
             {
                 foreach (KeyValuePair<string, long> item in mTimeMap)
                 {
-                    if (Utils.CurrentTimeMillis() - item.Value > PERIOD * 3 &&
-                        !mTransferMgr.containList("S", item.Key) && !mTransferMgr.containList("R", item.Key))
+                    // A cancelled transfer stays registered, and Form1 cancels a running one on REMOVE_HOST.
+                    if (Utils.CurrentTimeMillis() - item.Value > PERIOD * 3)
                     {
                         lost.Add(item.Key);
                     }
