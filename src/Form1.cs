@@ -2342,9 +2342,7 @@ namespace ZallaRia {
                             Preference preConf1 = new Preference();
                             String c = Utils.getShareDrive(preConf1.Rootpath);
                             String temp = url.Substring(pos + 5, url.Length - pos - 5);
-                            pos = c.IndexOf("\\", 0);
-                            c = c.Substring(0, pos);    // ":" 부분만 남김
-                            localPath = c + temp.Replace("/", "\\");
+                            localPath = Path.Combine(c, temp.TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
 
                             if(isInsideFolder(localPath, preConf1.Rootpath)) {
                                 Process.Start(localPath);
