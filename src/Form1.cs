@@ -1059,9 +1059,9 @@ namespace ZallaRia {
                         }
 
                         mCotentListThread = new Thread(new ThreadStart(new ContentListClient(mHeader, selectedHeader, categoryIndex, strStartFilename, categoryRecvCnt).run));
+                        showLoadingProgress(true);
                         mCotentListThread.Start();
 
-                        showLoadingProgress(true);
                     }
                     imageListView.Refresh();
                     break;
@@ -1421,9 +1421,9 @@ namespace ZallaRia {
                 int nCount = 0;
 
                 mCotentListThread = new Thread(new ThreadStart(new ContentListClient(mHeader, hostPanel.ActiveHost.HEADER, categoryIndex, strStartFilename, nCount).run));
+                showLoadingProgress(true);
                 mCotentListThread.Start();
 
-                showLoadingProgress(true);
             }
 
             topPanelSendBtnUpdate();
@@ -2342,9 +2342,7 @@ namespace ZallaRia {
                             Preference preConf1 = new Preference();
                             String c = Utils.getShareDrive(preConf1.Rootpath);
                             String temp = url.Substring(pos + 5, url.Length - pos - 5);
-                            pos = c.IndexOf("\\", 0);
-                            c = c.Substring(0, pos);    // ":" 부분만 남김
-                            localPath = c + temp.Replace("/", "\\");
+                            localPath = Path.Combine(c, temp.TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
 
                             if(isInsideFolder(localPath, preConf1.Rootpath)) {
                                 Process.Start(localPath);
@@ -2995,10 +2993,10 @@ namespace ZallaRia {
                         String strStartFilename = "";
                         int nCount = hostContentList.Count;
                         mCotentListThread = new Thread(new ThreadStart(new ContentListClient(mHeader, header, categoryIndex, strStartFilename, nCount).run));
+                        showLoadingProgress(true);
                         mCotentListThread.Start();
 
 
-                        showLoadingProgress(true);
                     }
                 }
             }
@@ -3096,9 +3094,9 @@ namespace ZallaRia {
                         int nCount = hostContentList.Count;
 
                         mCotentListThread = new Thread(new ThreadStart(new ContentListClient(mHeader, hostPanel.ActiveHost.HEADER, categoryIndex, strStartFilename, nCount).run));
+                        showLoadingProgress(true);
                         mCotentListThread.Start();
 
-                        showLoadingProgress(true);
                     }
                 }
             }
