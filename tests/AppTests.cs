@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -5,6 +6,8 @@ using System.Windows.Forms;
 using Manina.Windows.Forms;
 using ZallaRia.bean;
 using ZallaRia.common;
+using ZallaRia.controls;
+using ZallaRia.hostfinder;
 using ZallaRia.layout;
 using Xunit;
 
@@ -12,6 +15,7 @@ namespace ZallaRia.Tests
 {
     // The own-machine jobs, through the main window as the program runs it.
     [Collection("registry")]
+    [TestCaseOrderer("ZallaRia.Tests.ExpiredLast", "ZallaRia.Tests")]
     public class AppTests
     {
         static App app;
@@ -97,6 +101,36 @@ namespace ZallaRia.Tests
         }
     
         [Fact]
+        public void PeerWithSamePasswordAppearsOthersStayHidden()
+        {
+            App a = Running();
+            string password = a.Get<DataBean>("mDataBean").getPassword();
+            string myIp = a.Get<Header>("mHeader").getIp();
+            string subnet = myIp.Substring(0, myIp.LastIndexOf('.') + 1);
+            Dictionary<string, Header> hosts = new Dictionary<string, Header>();
+            foreach (string[] peer in new[] { new[] { "800000000008", password, "201" }, new[] { "900000000009", "4444", "202" } })
+            {
+                DataBean data = new DataBean();
+                data.setNickname("Peer " + peer[2]);
+                data.setPassword(peer[1]);
+                data.setDeviceid(Const.DeviceId.PC);
+                data.setCertificate(Const.Certificate.TRUE);
+                Header header = PeerTests.Host(subnet + peer[2], peer[0]);
+                header.setData(data.getBytes());
+                hosts[peer[0]] = header;
+            }
+            a.Post("hostFinderEventHandler", hosts, ExternMessageID.ADD_HOST, 0);
+            HostPanel panel = a.Get<HostPanel>("hostPanel");
+            System.Func<string[]> shown = () => panel.Controls.Cast<HostButton>().Select(b => b.HEADER.getUid()).ToArray();
+            Assert.True(App.WaitUntil(() => shown().Contains("800000000008")));
+            Assert.DoesNotContain("900000000009", shown());
+            hosts = new Dictionary<string, Header>(hosts);
+            hosts.Remove("800000000008");
+            a.Post("hostFinderEventHandler", hosts, ExternMessageID.ADD_HOST, 0);
+            Assert.True(App.WaitUntil(() => !shown().Contains("800000000008")));
+        }
+
+        [Fact]
         public void ExpiredTrialKeepsCertificationPopupOpen()
         {
             Running();
@@ -104,6 +138,7 @@ namespace ZallaRia.Tests
             Fixtures.Png(Path.Combine(expired.Share, "waiting.png"), 10, 10);
             PopupManager popups = expired.Get<PopupManager>("mPopupMgr");
             Assert.True(App.WaitUntil(() => popups.isVisible(PopupManager.POPUP_DORTEREL_CERTIFICATION)));
+            // The trial check ran at start and the licence flag is on for every host panel; it runs last.
             // Past the device search the popup says "not found" and stays; the list never loads.
             System.Threading.Thread.Sleep(9000);
             Assert.True(popups.isVisible(PopupManager.POPUP_DORTEREL_CERTIFICATION));

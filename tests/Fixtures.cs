@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -6,12 +8,25 @@ using System.Text;
 using ZallaRia.bean;
 using ZallaRia.common;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 namespace ZallaRia.Tests
 {
     // Tests that bind the program's fixed ports or use the registry run one at a time.
     [CollectionDefinition("registry", DisableParallelization = true)]
     public class RegistryCollection { }
+
+    /// <summary>
+    /// Runs the expired-trial start last: it turns on the licence flag that every main window reads.
+    /// </summary>
+    public class ExpiredLast : ITestCaseOrderer
+    {
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+        {
+            return testCases.OrderBy(t => t.TestMethod.Method.Name.StartsWith("Expired") ? 1 : 0);
+        }
+    }
 
     internal static class Fixtures
     {

@@ -2,12 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Windows.Forms;
 using ZallaRia.bean;
 using ZallaRia.common;
-using ZallaRia.controls;
-using ZallaRia.hostfinder;
-using ZallaRia.layout;
 using ZallaRia.net;
 using Xunit;
 
@@ -22,42 +18,12 @@ namespace ZallaRia.Tests
             return "/" + path.Substring(Path.GetPathRoot(path).Length).Replace('\\', '/');
         }
 
-        static Header Host(string ip, string uid)
+        internal static Header Host(string ip, string uid)
         {
             Header header = new Header();
             header.setIp(ip);
             header.setUid(uid);
             return header;
-        }
-
-        [Fact]
-        public void PeerWithSamePasswordAppearsOthersStayHidden()
-        {
-            new Preference().update(Const.SettingIndex.PASSWORD, "0000");
-            App a = new App(1);
-            string myIp = a.Get<Header>("mHeader").getIp();
-            string subnet = myIp.Substring(0, myIp.LastIndexOf('.') + 1);
-            Dictionary<string, Header> hosts = new Dictionary<string, Header>();
-            foreach (string[] peer in new[] { new[] { "800000000008", "0000", "201" }, new[] { "900000000009", "4444", "202" } })
-            {
-                DataBean data = new DataBean();
-                data.setNickname("Peer " + peer[2]);
-                data.setPassword(peer[1]);
-                data.setDeviceid(Const.DeviceId.PC);
-                data.setCertificate(Const.Certificate.TRUE);
-                Header header = Host(subnet + peer[2], peer[0]);
-                header.setData(data.getBytes());
-                hosts[peer[0]] = header;
-            }
-            a.Post("hostFinderEventHandler", hosts, ExternMessageID.ADD_HOST, 0);
-            HostPanel panel = a.Get<HostPanel>("hostPanel");
-            System.Func<string[]> shown = () => panel.Controls.Cast<HostButton>().Select(b => b.HEADER.getUid()).ToArray();
-            Assert.True(App.WaitUntil(() => shown().Contains("800000000008")));
-            Assert.DoesNotContain("900000000009", shown());
-            hosts = new Dictionary<string, Header>(hosts);
-            hosts.Remove("800000000008");
-            a.Post("hostFinderEventHandler", hosts, ExternMessageID.ADD_HOST, 0);
-            Assert.True(App.WaitUntil(() => !shown().Contains("800000000008")));
         }
 
         [Fact]
