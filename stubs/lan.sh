@@ -44,6 +44,7 @@ run)
     d=$(addr $h)
     shift 2
     dir=/tmp/zr-$h
+    stubs=$(cd "$(dirname "$0")" && pwd)
     # each host has its own drive: its share folder /PriroRio is $dir/PriroRio, bound in its mount namespace
     mkdir -p $dir/home $dir/PriroRio /PriroRio
     sh "$(dirname "$0")/seed-registry.sh" $dir/home
@@ -61,7 +62,7 @@ run)
     fi
     echo ":$d"
     cd $dir
-    exec ip netns exec zr-$h env HOME=$dir/home DISPLAY=:$d MONO_IOMAP=all \
+    exec ip netns exec zr-$h env HOME=$dir/home DISPLAY=:$d MONO_IOMAP=all PATH="$stubs/shell:$PATH" \
         unshare --pid --fork --mount-proc sh -c 'mount --bind "$0" /PriroRio && exec "$@"' $dir/PriroRio "$@"
     ;;
 down)
