@@ -62,7 +62,7 @@ run)
     fi
     echo ":$d"
     cd $dir
-    exec ip netns exec zr-$h env HOME=$dir/home DISPLAY=:$d MONO_IOMAP=all PATH="$stubs/shell:$PATH" \
+    exec ip netns exec zr-$h env HOME=$dir/home DISPLAY=:$d PATH="$stubs/shell:$PATH" \
         unshare --pid --fork --mount-proc sh -c 'mount --bind "$0" /PriroRio && exec "$@"' $dir/PriroRio "$@"
     ;;
 down)

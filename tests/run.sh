@@ -9,7 +9,7 @@ bash stubs/seed-registry.sh "$HOME" >/dev/null || exit 1
 ns=zr-test-$$
 ip netns add $ns && ip netns exec $ns ip link set lo up || exit 1
 trap 'ip netns del $ns' EXIT
-ip netns exec $ns env HOME="$HOME" MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" \
+ip netns exec $ns env HOME="$HOME" xvfb-run -a -s "-screen 0 1280x1024x24" \
     dotnet test tests/ZallaRia.Tests.csproj --no-build -nologo --logger "console;verbosity=normal" 2>&1 | tee /tmp/zr-test.log
 rc=${PIPESTATUS[0]}
 passed=$(grep -cE '^\s+Passed ' /tmp/zr-test.log)
