@@ -21,7 +21,6 @@ namespace ZallaRia.hostfinder
 
         private const int PERIOD = 3000;
 
-        private TransferManager mTransferMgr = null;
         private Header mHeader = null;
         private volatile UdpClient mUdp = null;
         private volatile bool mAnnounce = false;
@@ -29,9 +28,12 @@ namespace ZallaRia.hostfinder
         private Dictionary<string, long> mTimeMap = new Dictionary<string, long>();
         private readonly Object syncLock = new Object();
 
+        /// <summary>
+        /// Form1 hands in its TransferManager; hosts are dropped on silence alone, so that Form1's
+        /// REMOVE_HOST handler can cancel the transfers registered with them.
+        /// </summary>
         public HostFinder(TransferManager transferMgr)
         {
-            this.mTransferMgr = transferMgr;
         }
 
         /// <summary>
