@@ -57,6 +57,11 @@ namespace ZallaRia.Tests
                 beta.setBytes(a.getHeaderFromUid("400000000004").getData());
                 Assert.Equal("Beta", beta.getNickname());
 
+                // A new own header (a password change) hands the known hosts on again.
+                lock (events) events.Clear();
+                a.setHeader(Announcement("127.255.255.2", "300000000003", "Alpha"));
+                Assert.True(seen(e => e.Item1 == ExternMessageID.ADD_HOST && ((Dictionary<string, Header>)e.Item2).ContainsKey("400000000004"), 2));
+
                 b.stop();
                 Assert.True(seen(e => e.Item1 == ExternMessageID.REMOVE_HOST && "400000000004".Equals(e.Item2), 15));
                 Assert.Null(a.getHeaderFromUid("400000000004"));

@@ -13,7 +13,8 @@ namespace ZallaRia.hostfinder
     /// <summary>
     /// Finds the hosts on the LAN over UDP. Every PERIOD ms it broadcasts its own header and drops
     /// the hosts silent for three periods. A
-    /// newcomer gets the own header back as ECHO, so both sides know each other at once.
+    /// newcomer gets the own header back as ECHO, so both sides know each other at once. A new own
+    /// header hands the known hosts on again, as HostPanel filters them by the own password.
     /// </summary>
     public class HostFinder
     {
@@ -110,9 +111,9 @@ namespace ZallaRia.hostfinder
                 {
                     if (mAnnounce || Utils.CurrentTimeMillis() - lastSend >= PERIOD)
                     {
-                        mAnnounce = false;
                         lastSend = Utils.CurrentTimeMillis();
-                        expire();
+                        expire(mAnnounce);
+                        mAnnounce = false;
                         // The header is changed in place by its owner, so it is read at each send.
                         byte[] bytes = mHeader.getBytes();
                         IPAddress broadcast = IPAddress.Parse(Conversion.getBroadcastIP(mHeader.getIp()));
@@ -168,7 +169,7 @@ namespace ZallaRia.hostfinder
             }
         }
 
-        private void expire()
+        private void expire(bool refresh)
         {
             List<string> lost = new List<string>();
             Dictionary<string, Header> hosts;
@@ -193,7 +194,7 @@ namespace ZallaRia.hostfinder
             {
                 sendEvent(uid, ExternMessageID.REMOVE_HOST);
             }
-            if (lost.Count > 0)
+            if (lost.Count > 0 || refresh)
             {
                 sendEvent(hosts, ExternMessageID.ADD_HOST);
             }
