@@ -712,7 +712,7 @@ namespace ZallaRia.popup
                                 // Picking a new home folder also moves the download folder to a
                                 // "Download" subfolder of it, for example C:\Share becomes
                                 // C:\Share\Download. A download path set earlier is overwritten.
-                                this.labelDownloadFolderPath.Text = this.labelHomeFolderPath.Text + "\\Download";
+                                this.labelDownloadFolderPath.Text = System.IO.Path.Combine(this.labelHomeFolderPath.Text, "Download");
                             }
                         }
                         else if (btn.ID.Equals(CommCtrl.Id.ID_SETTING_DONWLOAD_PATH_EDIT_BTN))
