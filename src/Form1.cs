@@ -2558,13 +2558,14 @@ namespace ZallaRia {
         }
 
         private void showLoadingProgress(Boolean bShow) {
-            if(bShow == mPopupMgr.isVisible(PopupManager.POPUP_LOADING)) {
-                return;
-            }
-
             try {
-                categoryPanel.setLoading(bShow);
                 this.Invoke((MethodInvoker)delegate {
+                    // Checked on the UI thread, which shows and hides the overlay, so that a hide
+                    // from a worker thread cannot pass a show still waiting for the UI thread.
+                    if(bShow == mPopupMgr.isVisible(PopupManager.POPUP_LOADING)) {
+                        return;
+                    }
+                    categoryPanel.setLoading(bShow);
                     if(bShow) {
                         mPopupMgr.show(PopupManager.POPUP_LOADING);
                     } else {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Manina.Windows.Forms;
 using ZallaRia.bean;
@@ -9,6 +10,7 @@ using ZallaRia.common;
 using ZallaRia.controls;
 using ZallaRia.hostfinder;
 using ZallaRia.layout;
+using ZallaRia.popup;
 using Xunit;
 
 namespace ZallaRia.Tests
@@ -128,6 +130,54 @@ namespace ZallaRia.Tests
             hosts.Remove("800000000008");
             a.Post("hostFinderEventHandler", hosts, ExternMessageID.ADD_HOST, 0);
             Assert.True(App.WaitUntil(() => !shown().Contains("800000000008")));
+        }
+
+        [Fact]
+        public void ChosenShareFolderGetsItsDownloadChild()
+        {
+            App a = Running();
+            string chosen = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zr-other-share")).FullName;
+            SettingPopup popup = null;
+            a.Ui(() => popup = new SettingPopup());
+            BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+            object edit = typeof(SettingPopup).GetField("btnEdit", own).GetValue(popup);
+            MethodInfo click = typeof(SettingPopup).GetMethod("labelBtnClick", own);
+            a.Form.BeginInvoke((MethodInvoker)(() => click.Invoke(popup, new object[] { edit, null })));
+            // Answers the folder dialog as if the share folder had been picked in it.
+            Form picker = null;
+            Assert.True(App.WaitUntil(() => { a.Ui(() => picker = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm")); return picker != null; }));
+            a.Ui(() =>
+            {
+                ((FolderBrowserDialog)picker.GetType().GetField("owner", own).GetValue(picker)).SelectedPath = chosen;
+                picker.DialogResult = DialogResult.OK;
+            });
+            Label download = (Label)typeof(SettingPopup).GetField("labelDownloadFolderPath", own).GetValue(popup);
+            string shown = null;
+            Assert.True(App.WaitUntil(() => { a.Ui(() => shown = download.Text); return shown.StartsWith(chosen); }));
+            Assert.Equal(Path.Combine(chosen, "Download"), shown);
+        }
+
+        [Fact]
+        public void LoadingOverlayIsHiddenByAReplyAfterAWaitingShow()
+        {
+            App a = Running();
+            MethodInfo loading = typeof(Form1).GetMethod("showLoadingProgress", BindingFlags.NonPublic | BindingFlags.Instance);
+            ManualResetEvent busy = new ManualResetEvent(false);
+            a.Form.BeginInvoke((MethodInvoker)(() => busy.WaitOne()));
+            // The local list thread shows the overlay while the UI thread is busy; the reply's
+            // hide comes from another thread before the UI thread is free again.
+            Thread show = new Thread(() => loading.Invoke(a.Form, new object[] { true }));
+            show.Start();
+            Thread.Sleep(500);
+            Thread hide = new Thread(() => loading.Invoke(a.Form, new object[] { false }));
+            hide.Start();
+            Thread.Sleep(500);
+            busy.Set();
+            show.Join();
+            hide.Join();
+            bool visible = true;
+            a.Ui(() => visible = a.Get<PopupManager>("mPopupMgr").isVisible(PopupManager.POPUP_LOADING));
+            Assert.False(visible);
         }
 
         [Fact]
