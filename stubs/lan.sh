@@ -59,6 +59,8 @@ run)
         tr -d ' ' < /tmp/.X$d-lock > $dir/xvfb.pid
         # a desktop has a window manager: it keeps dialogs above the windows that own them
         ip netns exec zr-$h env DISPLAY=:$d openbox > $dir/wm.log 2>&1 < /dev/null &
+        # withdraws what Mono hid before openbox mapped it (see desktop.py)
+        ip netns exec zr-$h env DISPLAY=:$d /usr/bin/python3 "$stubs/desktop.py" > $dir/desktop.log 2>&1 < /dev/null &
     fi
     echo ":$d"
     cd $dir
@@ -74,6 +76,8 @@ down)
             ip netns del zr-$h
         fi
         rm -f /tmp/zr-$h/xvfb.pid
+        # Xvfb killed with -9 leaves its lock and socket, which would stop the next one
+        [ $h = lan ] || rm -f /tmp/.X$(addr $h)-lock /tmp/.X11-unix/X$(addr $h)
     done
     ;;
 *)
