@@ -93,6 +93,56 @@ namespace ZallaRia.Tests
         }
 
         [Fact]
+        public void ButtonsKeepTheirLookAndTakePressesWithoutHandlers()
+        {
+            // Reading a selection leaves the selected look; a dimmed button reads as dimmed.
+            CategoryButton category = new CategoryButton(null, null, "Music");
+            category.SELECTED = true;
+            Assert.True(category.SELECTED);
+            Assert.NotNull(category.BackgroundImage);
+            HostButton host = new HostButton(0, "PC");
+            host.SELECTED = true;
+            Assert.True(host.SELECTED);
+            Assert.NotNull(host.BackgroundImage);
+            CommonButton common = new CommonButton();
+            common.Dim = true;
+            Assert.True(common.Dim);
+
+            System.Drawing.Image[] im = Enumerable.Range(0, 4).Select(i => new System.Drawing.Bitmap(2, 2)).ToArray();
+            SolrivioLabel label = new SolrivioLabel();
+            label.setImage(im[0], im[1], im[2], im[3]);
+            label.SELECTED = true;
+            Assert.True(label.SELECTED && label.BackgroundImage == im[3] && !label.FOCUS && label.BackgroundImage == im[3]);
+            label.SELECTED = false;
+            Assert.Same(im[0], label.BackgroundImage);
+            label.FOCUS = true;
+            Assert.Same(im[1], label.BackgroundImage);
+            label.FOCUS = false;
+            Assert.Same(im[0], label.BackgroundImage);
+
+            // A press on a control nobody listens to yet does nothing.
+            common.Dim = false;
+            common.button_MouseDown(common, Track.Left(5));
+            label.button_MouseDown(label, Track.Left(5));
+            new SolrivioPictureBox().button_MouseDown(null, Track.Left(5));
+        }
+
+        [Fact]
+        public void ImageViewShowsNothingOnceItsImageIsCleared()
+        {
+            Form form = new Form();
+            ImageView view = new ImageView();
+            form.Controls.Add(view);
+            form.Show();
+            System.Drawing.Image picture = new System.Drawing.Bitmap(4, 4);
+            view.Image = picture;
+            Pump(() => ((Control)view).BackgroundImage == picture);
+            view.Image = null;
+            Pump(() => ((Control)view).BackgroundImage == null);
+            form.Close();
+        }
+
+        [Fact]
         public void SendingPopupShowsRowsAndCancelsAllRunning()
         {
             SendingData data = new SendingData();

@@ -66,7 +66,6 @@ namespace ZallaRia.controls
         {
             get
             {
-                this.BackgroundImage = this.imgNormal;
                 return this.selected;
             }
             set
@@ -158,12 +157,12 @@ namespace ZallaRia.controls
 
             if (this.strTitle != null)
             {
-                // A new SolidBrush is created on every paint.
-                e.Graphics.DrawString(
-                  this.strTitle,
-                  this.fonTitle,
-                  new SolidBrush(this.colTitle),
-                  new Rectangle(new Point(60, 11), new Size(156, 25)));
+                using (SolidBrush brush = new SolidBrush(this.colTitle))
+                    e.Graphics.DrawString(
+                      this.strTitle,
+                      this.fonTitle,
+                      brush,
+                      new Rectangle(new Point(60, 11), new Size(156, 25)));
             }
             #endregion
 
@@ -295,6 +294,10 @@ namespace ZallaRia.controls
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();
+            }
+            if (disposing)
+            {
+                this.fonTitle.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -171,7 +171,7 @@ namespace ZallaRia.controls
         {
             get
             {
-                return this.Enabled;
+                return !this.Enabled;
             }
             set
             {
@@ -215,7 +215,8 @@ namespace ZallaRia.controls
 
             if (this.Text != null && this.Text.Length > 0)
             {
-                pevent.Graphics.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1), stringFormat);
+                using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                    pevent.Graphics.DrawString(this.Text, this.Font, brush, new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1), stringFormat);
 
             }
         }
@@ -291,9 +292,9 @@ namespace ZallaRia.controls
             }
 
             args.EventID = CommCtrl.EventId.MOUSE_DOWN;
-            // bg is invoked without a null check, so a handler must be attached before the first
-            // press.
-            bg(this, args);
+            // A button with no handler attached (the trial badge) raises nothing.
+            if (bg != null)
+                bg(this, args);
         }
 
         /// <summary>

@@ -137,7 +137,6 @@ namespace ZallaRia.controls
         {
             get
             {
-                BackgroundImage = imgNormal;
                 return selected;
             }
             set
@@ -261,9 +260,12 @@ namespace ZallaRia.controls
 
                 if (strProfile != null)
                 {
-                    StringFormat s = new StringFormat();
-                    s.Trimming = StringTrimming.EllipsisCharacter;
-                    pevent.Graphics.DrawString(strProfile, fonProfile, new SolidBrush(colProfile), new Rectangle(new Point(63, 20), new Size(50, 32)), s);
+                    using (StringFormat s = new StringFormat())
+                    using (SolidBrush brush = new SolidBrush(colProfile))
+                    {
+                        s.Trimming = StringTrimming.EllipsisCharacter;
+                        pevent.Graphics.DrawString(strProfile, fonProfile, brush, new Rectangle(new Point(63, 20), new Size(50, 32)), s);
+                    }
 
                 }
             }

@@ -54,12 +54,13 @@ namespace ZallaRia.controls
 
         protected override void OnPaintBackground(PaintEventArgs pevent)
         {
-            // When both or neither are set, base.BackgroundImage keeps its previous value.
+            // When both are set, base.BackgroundImage keeps its previous value; when neither is,
+            // it is cleared.
             if (img != null && imgbg == null)
             {
                 base.BackgroundImage = img;
             }
-            else if (img == null && imgbg != null)
+            else if (img == null)
             {
                 base.BackgroundImage = imgbg;
             }

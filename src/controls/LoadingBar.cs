@@ -72,6 +72,7 @@ namespace ZallaRia.controls
 
             e.Graphics.DrawImage(prog1, new Rectangle(2, 1, prog1_size, Height - 2));
 
+            contentBrush1.Dispose();
             contentBrush1 = new TextureBrush(prog2);
             contentBrush1.TranslateTransform(0.0f, 0.0f);
 
@@ -86,6 +87,7 @@ namespace ZallaRia.controls
             {
                 e.Graphics.FillRectangle(contentBrush1, prog1_size + 2, 1, offset, Height - 2);
             }
+            contentBrush1.Dispose();
         }
 
         protected override void OnSizeChanged(EventArgs e)

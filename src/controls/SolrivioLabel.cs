@@ -51,13 +51,12 @@ namespace ZallaRia.controls
         {
             get 
             { 
-                this.BackgroundImage = imgNormal;
                 return selected; 
             }
             set 
             { 
                 selected = value;
-                 this.BackgroundImage = imgSel;
+                this.BackgroundImage = selected ? imgSel : imgNormal;
             }
         }
 
@@ -70,13 +69,12 @@ namespace ZallaRia.controls
         {
             get
             {
-                this.BackgroundImage = imgFocus;
                 return focus;
             }
             set
             {
                 focus = value;
-                 this.BackgroundImage = imgSel;
+                this.BackgroundImage = focus ? imgFocus : imgNormal;
             }
         }
 
@@ -126,9 +124,9 @@ namespace ZallaRia.controls
             }
             this.BackgroundImage = imgPress;
             args.EventID = CommCtrl.EventId.MOUSE_DOWN;
-            // The event is invoked directly, so a handler must be attached before the first left
-            // or middle press.
-            eventHandler(this, args);
+            // A label with no handler attached raises nothing.
+            if (eventHandler != null)
+                eventHandler(this, args);
         }
 
         private void button_MouseUp(object sender, MouseEventArgs e)

@@ -147,7 +147,8 @@ namespace ZallaRia.controls
             }
             this.BackgroundImage = imgPress;
             args.EventID = CommCtrl.EventId.MOUSE_DOWN;
-            eventHandler(this, args);
+            if (eventHandler != null)
+                eventHandler(this, args);
         }
 
         private void button_MouseUp(object sender, MouseEventArgs e)

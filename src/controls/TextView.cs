@@ -49,8 +49,9 @@ namespace ZallaRia.controls
             base.OnPaintBackground(pevent);
             // The layout box is one pixel smaller than the control on each axis; a 100x20 control
             // lays text out in 99x19.
-            pevent.Graphics.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor),
-            new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1), stringFormat);
+            using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                pevent.Graphics.DrawString(this.Text, this.Font, brush,
+                new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1), stringFormat);
         }
 
         public bool AutoEllipsis
@@ -59,7 +60,7 @@ namespace ZallaRia.controls
             set
             {
                 autoEllipsis = value;
-                stringFormat.Trimming = StringTrimming.EllipsisCharacter;
+                stringFormat.Trimming = autoEllipsis ? StringTrimming.EllipsisCharacter : StringTrimming.Character;
             }
         }
 

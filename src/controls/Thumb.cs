@@ -28,7 +28,7 @@ namespace ZallaRia.controls
         protected override void OnPaintBackground(PaintEventArgs pevent)
         {
             base.OnPaintBackground(pevent);
-            pevent.Graphics.DrawImage(Resources.slider, new Rectangle(pevent.ClipRectangle.X, pevent.ClipRectangle.Y, pevent.ClipRectangle.Width - 1, pevent.ClipRectangle.Height - 1));
+            pevent.Graphics.DrawImage(Resources.slider, new Rectangle(0, 0, this.Width - 1, this.Height - 1));
         }
         
 

@@ -220,9 +220,10 @@ namespace ZallaRia.layout
             {
                 try
                 {
-                    Image _Img = Image.FromFile(filepath);
-                    // Scaled to 190x190 so it fits inside the 192x192 viewer.
-                    picThumbViewer.Image = Utils.resizeImage(_Img, new Size(190, 190), Const.COLOR_THUMB_BACKGROUND);
+                    // Scaled to 190x190 so it fits inside the 192x192 viewer; the file is let go
+                    // at once.
+                    using (Image _Img = Image.FromFile(filepath))
+                        picThumbViewer.Image = Utils.resizeImage(_Img, new Size(190, 190), Const.COLOR_THUMB_BACKGROUND);
                 }
                 catch (Exception e)
                 {

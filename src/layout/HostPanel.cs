@@ -115,7 +115,7 @@ namespace ZallaRia.layout
 				mReleaseTimer.Dispose();
 				mReleaseTimer = null;
 			}
-			dropHost.SELECTED = false;
+			this.BeginInvoke(new MethodInvoker(() => dropHost.SELECTED = false));
 		}
 
 		/// <summary>
