@@ -1779,9 +1779,9 @@ namespace ZallaRia {
                         item.Text = name;
 
                         imageListView.Items.Insert(0, item);
-                    }                    
-                    
-                    imageListView.Items.AddRange(list);
+                    } else {
+                        imageListView.Items.AddRange(list);
+                    }
 
                     if(select) {
                         foreach(ImageListViewItem item in imageListView.Items) {
@@ -1921,7 +1921,7 @@ namespace ZallaRia {
             string text = menuItem.Text;
             if(text == "Delete") {
                 imageListView.SuspendLayout();
-                foreach(ImageListViewItem item in imageListView.SelectedItems) {
+                foreach(ImageListViewItem item in imageListView.SelectedItems.ToArray()) {
                     FileInfo fi = new FileInfo(item.FileName);
                     if(fi.Exists) {
                         String strFilename = String.Empty;
@@ -2297,10 +2297,10 @@ namespace ZallaRia {
                         Console.WriteLine("=============" + ex.ToString());
                     }
 
-                    cancelIndex = Utils.getCategoryIndex(tib_recvCancel.getFibList()[tib_recvCancel.getFibList().Count - 1].getFilename());
-                    if(bean.Str.Equals(String.Empty)) {
+                    if(tib_recvCancel != null && tib_recvCancel.getFibList() != null) {
                         cancelIndex = Utils.getCategoryIndex(tib_recvCancel.getFibList()[tib_recvCancel.getFibList().Count - 1].getFilename());
-                    } else {
+                    }
+                    if(!bean.Str.Equals(String.Empty)) {
                         cancelIndex = Convert.ToInt16(bean.Str);
                     }
                     mTransferMgr.remove("R", tib_recvCancel, bean.Arg1);
@@ -2334,7 +2334,7 @@ namespace ZallaRia {
                     String localPath = null;
                     String url = bean.Str;
                     try {
-                        if(url.Contains(mHeader.getIp())) {
+                        if(new Uri(url).Host.Equals(mHeader.getIp())) {
                             //PC
                             url = System.Uri.UnescapeDataString(url);
                             int port = Const.Port.HTTP_SERVER;
@@ -2378,7 +2378,7 @@ namespace ZallaRia {
                         }                        
                     } catch(System.ComponentModel.Win32Exception) {
                         try {
-                            if(url.Contains(mHeader.getIp())) {
+                            if(new Uri(url).Host.Equals(mHeader.getIp())) {
                                 Utils.chooseProgram(localPath);
                             } else {
                                 Utils.chooseProgram(url);
@@ -2781,7 +2781,7 @@ namespace ZallaRia {
                     
                     DialogResult res = MaskedDialog.ShowWarningDialog(this, popup, Const.DialogyType.DELETE);
                     if(res == DialogResult.OK) {
-                        foreach(ImageListViewItem item in imageListView.SelectedItems) {
+                        foreach(ImageListViewItem item in imageListView.SelectedItems.ToArray()) {
                             FileInfo fi = new FileInfo(item.FileName);
                             if(fi.Exists) {
                                 String strFilename = String.Empty;
@@ -3209,7 +3209,7 @@ namespace ZallaRia {
                 Boolean selected = false;
                 ImageListViewItem focus = imageListView.Items.FocusedItem;
 
-                foreach(ImageListViewItem item in imageListView.SelectedItems) {
+                foreach(ImageListViewItem item in imageListView.SelectedItems.ToArray()) {
                     foreach(String file in files) {
                         if(item.FileName.Equals(file)) {
                             if(focus != null && focus.FileName.Equals(file)) {
