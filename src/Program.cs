@@ -69,6 +69,7 @@ namespace ZallaRia
                         // "PriroRio" is found. This instance then starts its own form.
                         Process[] ps = Process.GetProcessesByName(Application.ProductName);
                         foreach (Process p in ps) {
+                            if (p.Id == Process.GetCurrentProcess().Id) continue;
                             Console.WriteLine("p.ProcessName =  " + p.ProcessName);
                             p.Kill();
                         }
