@@ -52,6 +52,10 @@ namespace ZallaRia.popup
             // Keeps the mask over the client area when the parent moves or resizes.
             parent.Move += new EventHandler(AdjustPosition);
             parent.SizeChanged += new EventHandler(AdjustPosition);
+            this.FormClosed += delegate {
+                parent.Move -= new EventHandler(AdjustPosition);
+                parent.SizeChanged -= new EventHandler(AdjustPosition);
+            };
         }
 
         public void setType(int type) {
@@ -157,6 +161,7 @@ namespace ZallaRia.popup
 
         public static DialogResult ShowDialog(Form parent, UserControl dialog, int type)
         {
+            result = DialogResult.Cancel;
             // Type 3 keeps its container in remoteFormContainer so updateSize can resize and
             // recentre it while it is open. That container and its mask are closed by CloseDialog,
             // not here.
@@ -237,8 +242,9 @@ namespace ZallaRia.popup
         }
 
         /// <summary>
-        /// Leaves result untouched, so the waiting ShowDialog returns the previous result. The mask
-        /// is closed here only when a remote container exists.
+        /// Leaves result untouched, so the waiting ShowDialog returns the Cancel it stored when it
+        /// opened, unless a result was set since. The mask is closed here only when a remote
+        /// container exists.
         /// </summary>
         public static void CloseDialog()
         {
@@ -322,9 +328,10 @@ namespace ZallaRia.popup
 		
 
         /// <summary>
-        /// For types 10 and 11, Escape goes through BtnPopup so that it reports Cancel; every other
-        /// type closes without setting a result. Enter acts only on types 1, 2, 10 and 11. Those
-        /// types require ucDialog to be the matching control class, or the casts throw.
+        /// For types 10 and 11, Escape goes through BtnPopup so that it reports Cancel; another
+        /// warning or copy popup is closed as its Cancel does; every other type closes without
+        /// setting a result. Enter acts only on types 1, 2, 10 and 11. Those types require
+        /// ucDialog to be the matching control class, or the casts throw.
         /// </summary>
         private static void maskDialowKeyEventHandler(object sender, KeyPressEventArgs e)
 		{
@@ -336,6 +343,10 @@ namespace ZallaRia.popup
 					BtnPopup uc = (BtnPopup)ucDialog;
 					uc.closeDialog(DialogResult.Cancel);
 				}
+				else if (sender == warnFrmContainer)
+					CloseWarningDialog(DialogResult.Cancel);
+				else if (sender == copyFrmContainer)
+					CloseCopyDialog(new CopyTypeBean());
 				else
 					CloseDialog();
 			}
