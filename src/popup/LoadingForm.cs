@@ -57,8 +57,8 @@ namespace ZallaRia.popup
         {
             this.Location = location;
             Point p = new Point();
-            p.X = this.Location.X / 2 - 76;
-            p.Y = (this.Location.Y / 2) - 76;
+            p.X = this.Size.Width / 2 - 70;
+            p.Y = (this.Size.Height / 2) - 70;
             pic.Location = p;
             pic.Update();
         }

@@ -74,7 +74,7 @@ namespace ZallaRia.popup
         {
             this.Location = location;
 
-            pic.Location = new Point(this.Location.X / 2 - 76, this.Location.Y / 2 - 76);
+            pic.Location = new Point(this.Size.Width / 2 - 76, this.Size.Height / 2 - 76);
             pic.Update();
             
         }
