@@ -599,9 +599,10 @@ namespace ZallaRia.popup
 
         private void requestPosition()
         {
-            // This is a foreground thread, so the process cannot exit until closeDialog clears
-            // mKeep.
+            // This is a background thread, so it does not keep the process alive. It polls until
+            // closeDialog or Dispose clears mKeep.
             Thread thread = new Thread(new ThreadStart(this.requestPositionRun));
+            thread.IsBackground = true;
             thread.Start();
         }
 
@@ -875,6 +876,7 @@ namespace ZallaRia.popup
 
         protected override void Dispose(bool disposing)
         {
+            mKeep = false;
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();

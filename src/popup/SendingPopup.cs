@@ -104,9 +104,10 @@ namespace ZallaRia.popup
 
             tbreak = false;
 
-            // The worker is a foreground thread by default. It keeps polling until closeDialog
+            // The worker is a background thread. It keeps polling until closeDialog or Dispose
             // sets tbreak. It starts last so every control it updates already exists.
             System.Threading.Thread workerThread = new System.Threading.Thread(UpdateList);
+            workerThread.IsBackground = true;
             workerThread.Start();
         }
 
@@ -191,6 +192,7 @@ namespace ZallaRia.popup
 
         protected override void Dispose(bool disposing)
         {
+            tbreak = true;
             if (disposing && components != null)
             {
                 components.Dispose();
