@@ -183,6 +183,7 @@ namespace ZallaRia.popup
                 else
                 {
                     pref.update(2, "DEFAULT_THUMBNAIL");
+                    path = "DEFAULT_THUMBNAIL";
                 }
             }
             // Tag carries the current thumbnail path or the sentinel for the life of the dialog;
@@ -966,7 +967,8 @@ namespace ZallaRia.popup
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 // Tag takes the chosen file name before loading; if neither load below succeeds,
-                // the path is kept but the picture box keeps its previous image.
+                // the previous path is put back and the picture box keeps its previous image.
+                object previous = this.picMyThumb.Tag;
                 this.picMyThumb.Tag = dlg.FileName;
 
                 try
@@ -981,12 +983,14 @@ namespace ZallaRia.popup
                 {
                     try
                     {
-                        Image image = System.Drawing.Image.FromFile(dlg.FileName);
-                        this.picMyThumb.Image = (Image)Utils.resizeImage(image, new Size(64, 64), Const.COLOR_THUMB_BACKGROUND);
+                        using (Image image = System.Drawing.Image.FromFile(dlg.FileName))
+                        {
+                            this.picMyThumb.Image = (Image)Utils.resizeImage(image, new Size(64, 64), Const.COLOR_THUMB_BACKGROUND);
+                        }
                     }
                     catch (Exception)
                     {
-
+                        this.picMyThumb.Tag = previous;
                     }
                 }
             }

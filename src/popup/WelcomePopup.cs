@@ -83,6 +83,7 @@ namespace ZallaRia.popup
                 else
                 {
                     bean.update(2, "DEFAULT_THUMBNAIL");
+                    thumbpath = "DEFAULT_THUMBNAIL";
                 }
             }
             // Tag always holds either a file path or the sentinel string. savePreference casts it
@@ -247,13 +248,14 @@ namespace ZallaRia.popup
             openFileDialog1.RestoreDirectory = true;
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
+                object previous = picMyThumb.Tag;
                 picMyThumb.Tag = openFileDialog1.FileName;
 
                 try
                 {
                     // Tries Utils.getThumbnail first and falls back to Image.FromFile on any
                     // exception. Either way the result is fitted to 64x64 using
-                    // COLOR_THUMB_BACKGROUND. If both fail, the shown picture stays unchanged.
+                    // COLOR_THUMB_BACKGROUND. If both fail, the shown picture and Tag stay unchanged.
                     Image tmp = Utils.getThumbnail(openFileDialog1.FileName);
                     picMyThumb.Image = (Image)Utils.resizeImage(tmp, new Size(64, 64), Const.COLOR_THUMB_BACKGROUND);
                 }
@@ -261,11 +263,14 @@ namespace ZallaRia.popup
                 {
                     try
                     {
-                        Image tmp = Image.FromFile(openFileDialog1.FileName);
-                        picMyThumb.Image = (Image)Utils.resizeImage(tmp, new Size(64, 64), Const.COLOR_THUMB_BACKGROUND);
+                        using (Image tmp = Image.FromFile(openFileDialog1.FileName))
+                        {
+                            picMyThumb.Image = (Image)Utils.resizeImage(tmp, new Size(64, 64), Const.COLOR_THUMB_BACKGROUND);
+                        }
                     }
                     catch (Exception)
                     {
+                        picMyThumb.Tag = previous;
                     }
                 }
             }
