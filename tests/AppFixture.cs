@@ -72,7 +72,7 @@ namespace ZallaRia.Tests
 
         /// <summary>
         /// Runs a handler that opens a dialog (MaskedDialog's confirmation or its main container),
-        /// then answers that dialog as its OK or Cancel does.
+        /// then answers that dialog as its OK or Cancel does, or with None presses Escape on it.
         /// </summary>
         public void Answer(bool warning, DialogResult answer, string method, params object[] args)
         {
@@ -80,7 +80,11 @@ namespace ZallaRia.Tests
             object before = f.GetValue(null);
             Post(method, args);
             WaitUntil(() => f.GetValue(null) != before && ((Form)f.GetValue(null)).Visible);
-            Ui(() => { if (warning) MaskedDialog.CloseWarningDialog(answer); else MaskedDialog.CloseDialog(answer); });
+            MethodInfo key = typeof(MaskedDialog).GetMethod("maskDialowKeyEventHandler", BindingFlags.NonPublic | BindingFlags.Static);
+            if (answer == DialogResult.None)
+                Ui(() => key.Invoke(null, new object[] { f.GetValue(null), new KeyPressEventArgs((char)Keys.Escape) }));
+            else
+                Ui(() => { if (warning) MaskedDialog.CloseWarningDialog(answer); else MaskedDialog.CloseDialog(answer); });
         }
     }
 }

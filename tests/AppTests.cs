@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -67,6 +68,10 @@ namespace ZallaRia.Tests
             a.Answer(true, DialogResult.OK, "fileDragDrop", null, new DropFileEventArgs(0, dropped));
             Assert.True(App.WaitUntil(() => File.Exists(Path.Combine(a.Share, "drop1.png")) && File.Exists(Path.Combine(a.Share, "drop2.png"))));
             Assert.True(App.WaitUntil(() => Listed(a).Contains("drop1.png")));
+            // A file reported as newly added (index -1) is listed once.
+            string added = Fixtures.Png(Path.Combine(outside, "added.png"), 10, 10);
+            a.Form.threadUIDelegate(Const.ImageListViewMsg.LOCAL_LIST_VIEW_UPDATE, new[] { added }, -1, Const.CATEGORY_IMAGE);
+            Assert.Single(Listed(a), "added.png");
         }
 
         [Fact]
@@ -100,8 +105,40 @@ namespace ZallaRia.Tests
                 data.setBytes(a.Get<Header>("mHeader").getData());
                 return data.getNickname() == "Den" && data.getPassword() == "9876";
             }));
+            // Escape on the next settings dialog is a Cancel: what was stored meanwhile is not applied.
+            pref.update(Const.SettingIndex.NAME, "Elm");
+            a.Answer(false, DialogResult.None, "TopPanelEventHandler", CommCtrl.Id.ID_SETTING, true);
+            a.Ui(() => { });
+            DataBean after = new DataBean();
+            after.setBytes(a.Get<Header>("mHeader").getData());
+            Assert.Equal("Den", after.getNickname());
         }
-    
+
+        [Fact]
+        public void EscapeClosesTheWarningItIsPressedOn()
+        {
+            App a = Running();
+            PopupManager popups = a.Get<PopupManager>("mPopupMgr");
+            a.Answer(true, DialogResult.None, "showMessageBoxFileNotFound", Properties.Resources.label_file_not_found);
+            bool open = true;
+            Assert.True(App.WaitUntil(() => { a.Ui(() => open = popups.isVisible(PopupManager.POPUP_WARNING)); return !open; }, 5));
+        }
+
+        [Fact]
+        public void StreamUrlOfAnotherHostGoesToThePlayer()
+        {
+            App a = Running();
+            // Another host whose address starts with this PC's own, as .10 does with .1.
+            TcpArgBean bean = new TcpArgBean();
+            bean.Msg = Const.TcpMsgEvent.RECEIVE_STREMING;
+            bean.Str = "http://" + a.Get<Header>("mHeader").getIp() + "0:13853/evening.mp3";
+            TextWriter console = Console.Out;
+            StringWriter seen = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(seen));
+            try { a.Form.tcpServerEventHandler(bean); } finally { Console.SetOut(console); }
+            Assert.Contains("openPlayer " + bean.Str, seen.ToString());
+        }
+
         [Fact]
         public void PeerWithSamePasswordAppearsOthersStayHidden()
         {

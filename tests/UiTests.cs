@@ -1,10 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
+using Manina.Windows.Forms;
 using ZallaRia.bean;
+using ZallaRia.common;
 using ZallaRia.controls;
 using ZallaRia.controlSeekbar;
 using ZallaRia.popup;
@@ -134,6 +140,64 @@ namespace ZallaRia.Tests
             SolrivioLabel close = buttons[buttons.Length - 1];
             close.button_MouseDown(close, Track.Left(5));
             Pump(() => data.getCount() == 0);
+
+            // A popup disposed by its owner stops its poll as well.
+            data.add("127.0.0.4", "u3", "Board", "/c.png", 0, 1);
+            SendingPopup gone = new SendingPopup(new Form(), data, (m, o, o1) => { });
+            gone.CreateControl();
+            Pump(() => gone.Controls.OfType<SendingListView>().Single().Controls.Count == 1);
+            data.Complete("u3");
+            gone.Dispose();
+            Pump(() => data.getCount() == 0);
+        }
+
+        [Fact]
+        public void RemotePopupStopsPollingTheDeviceOnceDisposed()
+        {
+            // This PC's TcpSimple port stands in for the device; it logs the service of each poll.
+            ServerManager servers = new ServerManager();
+            servers.startTcpSimpleServer(new MyInfoBean(), null, arg => { });
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(log));
+            try
+            {
+                Header device = new Header();
+                device.setIp("127.0.0.1");
+                device.setUid("600000000006");
+                device.setData(new DataBean().getBytes());
+                MediaBean shown = new MediaBean();
+                shown.setTitle("beach.png");
+                RemoteMediaPopup popup = new RemoteMediaPopup(shown, device);
+                Func<int> polls = () => Regex.Matches(log.ToString(), @"getService\(\)=81").Count;
+                Pump(() => polls() > 0);
+                popup.Dispose();
+                Thread.Sleep(1500);
+                int seen = polls();
+                Thread.Sleep(2500);
+                Assert.Equal(seen, polls());
+            }
+            finally
+            {
+                Console.SetOut(console);
+                servers.stop(ServerManager.SERVER_TCP_SIMPLE);
+            }
+        }
+
+        [Fact]
+        public void OverlaysKeepTheirPictureCentredWhenMoved()
+        {
+            ImageListView grid = new ImageListView();
+            grid.Size = new Size(400, 300);
+            Form[] overlays = { new NoFileForm(grid), new LoadingForm(grid) };
+            foreach (Form overlay in overlays)
+            {
+                overlay.GetType().GetMethod("SetPosition").Invoke(overlay, new object[] { new Point(900, 700) });
+            }
+            Func<Form, Point> pic = f => ((PictureBox)f.GetType().GetField("pic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).Location;
+            // The 152 px no-file picture and the 140 px spinner, centred on the 400 x 300 form.
+            Assert.Equal(new Point(124, 74), pic(overlays[0]));
+            Assert.Equal(new Point(130, 80), pic(overlays[1]));
         }
     }
 }
