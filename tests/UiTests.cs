@@ -19,7 +19,8 @@ using Xunit;
 
 namespace ZallaRia.Tests
 {
-    // The seek bar as the remote media popup drives it, and the sending list as Form1 opens it.
+    // The seek bar as the remote media popup drives it, the sending list as Form1 opens it, the
+    // popups' polls and the overlays' placement.
     // Run alone: WinForms under Mono, one thread pumping at a time.
     [Collection("registry")]
     public class UiTests
@@ -189,15 +190,14 @@ namespace ZallaRia.Tests
         {
             ImageListView grid = new ImageListView();
             grid.Size = new Size(400, 300);
-            Form[] overlays = { new NoFileForm(grid), new LoadingForm(grid) };
-            foreach (Form overlay in overlays)
-            {
-                overlay.GetType().GetMethod("SetPosition").Invoke(overlay, new object[] { new Point(900, 700) });
-            }
+            NoFileForm nofile = new NoFileForm(grid);
+            LoadingForm loading = new LoadingForm(grid);
+            nofile.SetPosition(new Point(900, 700));
+            loading.SetPosition(new Point(900, 700));
             Func<Form, Point> pic = f => ((PictureBox)f.GetType().GetField("pic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).Location;
             // The 152 px no-file picture and the 140 px spinner, centred on the 400 x 300 form.
-            Assert.Equal(new Point(124, 74), pic(overlays[0]));
-            Assert.Equal(new Point(130, 80), pic(overlays[1]));
+            Assert.Equal(new Point(124, 74), pic(nofile));
+            Assert.Equal(new Point(130, 80), pic(loading));
         }
     }
 }
