@@ -108,6 +108,9 @@ namespace ZallaRia.Tests
             // Escape on the next settings dialog is a Cancel: what was stored meanwhile is not applied.
             pref.update(Const.SettingIndex.NAME, "Elm");
             a.Answer(false, DialogResult.None, "TopPanelEventHandler", CommCtrl.Id.ID_SETTING, true);
+            // The handler goes on past the dialog once the popup is cleared; the next UI call waits for it.
+            FieldInfo setting = typeof(PopupManager).GetField("mSettingPopup", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(App.WaitUntil(() => setting.GetValue(a.Get<PopupManager>("mPopupMgr")) == null));
             a.Ui(() => { });
             DataBean after = new DataBean();
             after.setBytes(a.Get<Header>("mHeader").getData());
