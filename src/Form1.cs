@@ -2805,6 +2805,7 @@ namespace ZallaRia {
                         mLocalFileList.getFileList(categoryIndex);
                         if(mLocalContentListUiThread.ThreadState != System.Threading.ThreadState.Running) {
                             mLocalImageLoader.interruptThread(categoryIndex);
+                            imageListView.Items.Clear();
                             clearLocalFilelist();
                             mLocalContentListUiThread = new Thread(new ParameterizedThreadStart(DoWork));
                             mLocalContentListUiThread.Start(0);

@@ -79,7 +79,8 @@ namespace ZallaRia.Tests
         {
             App a = Running();
             string doomed = Fixtures.Png(Path.Combine(a.Share, "doomed.png"), 10, 10);
-            a.Ui(() => a.Form.categoryEventHandler(Const.CATEGORY_IMAGE));
+            Fixtures.Png(Path.Combine(a.Share, "kept.png"), 10, 10);
+            a.Ui(() => { a.Form.categoryEventHandler(Const.CATEGORY_MUSIC); a.Form.categoryEventHandler(Const.CATEGORY_IMAGE); });
             Assert.True(App.WaitUntil(() => Listed(a).Contains("doomed.png")));
             a.Ui(() =>
             {
@@ -89,6 +90,8 @@ namespace ZallaRia.Tests
             });
             a.Answer(true, DialogResult.OK, "imageListKeyEventHandler", null, new KeyEventArgs(Keys.Delete));
             Assert.True(App.WaitUntil(() => !File.Exists(doomed) && !Listed(a).Contains("doomed.png")));
+            // The grid is listed anew after the delete, not appended to what stayed.
+            Assert.False(App.WaitUntil(() => Listed(a).Distinct().Count() != Listed(a).Length, 3));
         }
 
         [Fact]
