@@ -67,6 +67,15 @@ namespace ZallaRia.Tests
             Assert.Equal(5000000000, read.getFilesize());
             Assert.Equal("audio/mpeg", read.getMimetype().Trim());
             Assert.Equal(215000, read.getDuration());
+
+            // Without write mode the numbers stay eight bytes wide, in host order.
+            ContentBean plain = new ContentBean();
+            plain.setId(42);
+            plain.setFilesize(1234);
+            plain.setThumbid(5);
+            plain.setDuration(60);
+            Assert.Equal(ContentBean.length, plain.getBytes().Length);
+            Assert.Equal(new long[] { 42, 1234, 5, 60 }, new[] { plain.getId(), plain.getFilesize(), plain.getThumbid(), plain.getDuration() });
         }
 
         [Fact]

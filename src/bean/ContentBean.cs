@@ -34,7 +34,7 @@ namespace ZallaRia.bean
         public const int length = 1596;
 
         /// <summary>
-        /// When set, the numeric setters store big-endian binary instead of decimal text. Set it
+        /// When set, the numeric setters store big-endian binary instead of host order. Set it
         /// before calling them.
         /// </summary>
         bool bWrite = false;
@@ -76,8 +76,8 @@ namespace ZallaRia.bean
         /// <returns></returns>
         public long getId()
         {
-            // Reads the eight bytes in host order. It gives the sent value only after setBytes
-            // with read mode on.
+            // Reads the eight bytes in host order. It gives the sent value after setBytes with read
+            // mode on, or the set value after setId without write mode.
             return BitConverter.ToInt64(this.id, 0);
         }
 
@@ -94,9 +94,8 @@ namespace ZallaRia.bean
                 return;
             }
 
-            // Without write mode the id is kept as decimal text, so 42 is stored as the characters
-            // "42".
-            this.id = ZallaRia.common.Conversion.StrToBytes(Convert.ToString(id));
+            // Without write mode the id is kept in host order, so getId reads it back as it was set.
+            this.id = BitConverter.GetBytes(id);
         }
         public String getFilename()
         {
@@ -124,7 +123,7 @@ namespace ZallaRia.bean
                 return;
             }
 
-            this.filesize = ZallaRia.common.Conversion.StrToBytes(Convert.ToString(filesize));
+            this.filesize = BitConverter.GetBytes(filesize);
 
         }
         public String getMimetype()
@@ -154,7 +153,7 @@ namespace ZallaRia.bean
                 return;
             }
 
-            this.thumbid = ZallaRia.common.Conversion.StrToBytes(Convert.ToString(thumbid));
+            this.thumbid = BitConverter.GetBytes(thumbid);
         }
         public String getTitle()
         {
@@ -183,7 +182,7 @@ namespace ZallaRia.bean
                 return;
             }
 
-            this.duration = ZallaRia.common.Conversion.StrToBytes(Convert.ToString(duration));
+            this.duration = BitConverter.GetBytes(duration);
         }
 
         public Byte[] getMimetypeToByte()
