@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using ZallaRia.bean;
 using ZallaRia.common;
 using ZallaRia.net;
@@ -52,6 +53,37 @@ namespace ZallaRia.Tests
             return song;
         }
 
+        static TcpClient AskInfo(string file, int service = 66)
+        {
+            TcpClient client = new TcpClient("127.0.0.1", Const.Port.TCP_SIMPLE_SERVER);
+            BinaryWriter writer = new BinaryWriter(client.GetStream());
+            Header header = new Header();
+            header.setPrefix(Const.AppInfo.PREFIX);
+            header.setVersion(Const.AppInfo.VERSION);
+            header.setService(service);
+            header.setIp("127.0.0.1");
+            header.setUid("600000000006");
+            writer.Write(header.getBytes());
+            byte[] name = Encoding.UTF8.GetBytes("/" + file.Substring(Path.GetPathRoot(file).Length).Replace('\\', '/'));
+            writer.Write(new[] { (byte)(name.Length >> 8), (byte)name.Length });
+            writer.Write(name);
+            writer.Write(Conversion.Int32ToBytesBE(1));
+            writer.Flush();
+            return client;
+        }
+
+        static int AnswerLength(string file, int service)
+        {
+            try
+            {
+                using (TcpClient client = AskInfo(file, service)) return new BinaryReader(client.GetStream()).ReadBytes(4).Length;
+            }
+            catch (IOException)
+            {
+                return 0;
+            }
+        }
+
         [Fact]
         public void MusicInfoOfSharedFileForDevice()
         {
@@ -61,23 +93,9 @@ namespace ZallaRia.Tests
             servers.startTcpSimpleServer(new MyInfoBean(), null, arg => { });
             try
             {
-                using (TcpClient client = new TcpClient("127.0.0.1", Const.Port.TCP_SIMPLE_SERVER))
+                using (TcpClient client = AskInfo(song))
                 {
-                    BinaryWriter writer = new BinaryWriter(client.GetStream());
                     BinaryReader reader = new BinaryReader(client.GetStream());
-                    Header header = new Header();
-                    header.setPrefix(Const.AppInfo.PREFIX);
-                    header.setVersion(Const.AppInfo.VERSION);
-                    header.setService(66);
-                    header.setIp("127.0.0.1");
-                    header.setUid("600000000006");
-                    writer.Write(header.getBytes());
-                    byte[] name = Encoding.UTF8.GetBytes("/" + song.Substring(Path.GetPathRoot(song).Length).Replace('\\', '/'));
-                    writer.Write(new[] { (byte)(name.Length >> 8), (byte)name.Length });
-                    writer.Write(name);
-                    writer.Write(Conversion.Int32ToBytesBE(1));
-                    writer.Flush();
-
                     Assert.Equal(1, Int32BE(reader));
                     Assert.Equal(new[] { "Evening Song", "Share Album", "Share Singer" }, new[] { Utf(reader), Utf(reader), Utf(reader) });
                     int length = (int)Conversion.ToInt64BE(Exactly(reader, 8));
@@ -85,6 +103,33 @@ namespace ZallaRia.Tests
                     {
                         Assert.True(cover.Width > 0);
                     }
+                }
+
+                // A Korean title that was read as Latin-1 goes out as Korean again.
+                TagLib.File tags = TagLib.File.Create(song);
+                tags.Tag.Title = Encoding.GetEncoding("ISO-8859-1").GetString(Encoding.GetEncoding("euc-kr").GetBytes("반달"));
+                tags.Save();
+                using (TcpClient client = AskInfo(song))
+                {
+                    BinaryReader reader = new BinaryReader(client.GetStream());
+                    Assert.Equal(1, Int32BE(reader));
+                    Assert.Equal("반달", Utf(reader));
+                }
+
+                // A file that is not there gets the failure status alone.
+                using (TcpClient client = AskInfo(Path.Combine(root, "gone.mp3")))
+                {
+                    BinaryReader reader = new BinaryReader(client.GetStream());
+                    Assert.Equal(0, Int32BE(reader));
+                    Assert.Empty(reader.ReadBytes(1));
+                }
+
+                // Devices asking at once are each served by their own header: 66 gets a status,
+                // another service nothing.
+                for (int round = 0; round < 50; round++)
+                {
+                    Task<int>[] asks = Enumerable.Range(0, 4).Select(i => Task.Run(() => AnswerLength(song, i % 2 == 0 ? 66 : 12))).ToArray();
+                    Assert.Equal(new[] { 4, 0, 4, 0 }, asks.Select(t => t.Result));
                 }
             }
             finally

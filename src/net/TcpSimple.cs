@@ -16,12 +16,6 @@ namespace ZallaRia.net
     {
         public delegate void tcpEventHandler(TcpArgBean arg);
         public tcpEventHandler handler = null;
-        /// <summary>
-        /// Every accepted connection receives its request header into this one 50-byte array.
-        /// OnReceive parses it after EndReceive.
-        /// </summary>
-        private byte[] byteData = new byte[50];
-
         private readonly Object syncLock = new Object();
 
         /// <summary>
@@ -124,9 +118,13 @@ namespace ZallaRia.net
                 // The next accept is posted before this client is served, so a slow request does
                 // not block new connections. If EndAccept throws, no further accept is posted.
                 serverSocket.BeginAccept(new AsyncCallback(OnAccept), null);
-                // Only the header arrives through this buffer. The body and the reply go through a
+                // Only the header arrives through this connection's own 50-byte buffer, which
+                // OnReceive parses after EndReceive. The body and the reply go through a
                 // NetworkStream on the callback thread.
-                clientSocket.BeginReceive(byteData, 0, byteData.Length, SocketFlags.None, new AsyncCallback(OnReceive), clientSocket);
+                ConnectionInfo connection = new ConnectionInfo();
+                connection.Socket = clientSocket;
+                connection.Buffer = new byte[50];
+                clientSocket.BeginReceive(connection.Buffer, 0, connection.Buffer.Length, SocketFlags.None, new AsyncCallback(OnReceive), connection);
             }
             catch (Exception)
             {
@@ -143,11 +141,12 @@ namespace ZallaRia.net
             BinaryWriter dataOutputStream = null;
             try
             {
-                clientSocket = (Socket)ar.AsyncState;
+                ConnectionInfo connection = (ConnectionInfo)ar.AsyncState;
+                clientSocket = connection.Socket;
                 clientSocket.EndReceive(ar);
 
                 Header header = new Header();
-                header.setBytes(byteData);
+                header.setBytes(connection.Buffer);
 
                 networkStream = new NetworkStream(clientSocket);
 
@@ -243,7 +242,7 @@ namespace ZallaRia.net
                                         }
 
                                         Encoding korean = Encoding.GetEncoding("euc-kr");                // 한글
-                                        Encoding latin1 = System.Text.Encoding.GetEncoding("ISO-8859-9");
+                                        Encoding latin1 = System.Text.Encoding.GetEncoding("ISO-8859-1");
                                         Encoding unicode = Encoding.UTF8;
 
                                         byte[] latin1_bytes = null;
@@ -252,7 +251,7 @@ namespace ZallaRia.net
                                         if (!unicodeChk)
                                         {
                                             // Text without such letters is turned back into
-                                            // ISO-8859-9 bytes and re-read as EUC-KR, so tag bytes
+                                            // ISO-8859-1 bytes and re-read as EUC-KR, so tag bytes
                                             // that were decoded as single-byte text come out as
                                             // Korean. Plain ASCII such as "Abc" passes through
                                             // unchanged, because those bytes mean the same in both
@@ -350,6 +349,7 @@ namespace ZallaRia.net
                                 // The thumbnail follows the strings for every pid value.
                                 Image thumbnail = Utils.getThumbnail(path);
                                 thumbnail.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                thumbnail.Dispose();
 
                                 byte[] thumnailBuffer = ms.ToArray();
                                 // The length goes first so the peer knows how many JPEG bytes to
@@ -361,7 +361,7 @@ namespace ZallaRia.net
                             }
                             else
                             {
-                                dataOutputStream.Write(Conversion.Int32ToBytesBE(1));
+                                dataOutputStream.Write(Conversion.Int32ToBytesBE(0));
                                 dataOutputStream.Flush();
                             }
                         }
