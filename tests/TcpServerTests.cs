@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using ZallaRia.bean;
 using ZallaRia.common;
@@ -58,6 +61,28 @@ namespace ZallaRia.Tests
             Assert.Equal(new[] { drivelessRoot + "/a.png", drivelessRoot + "/sub/b.png" }, list.Select(b => b.getFilename().Trim()).OrderBy(n => n));
             Assert.All(list, b => Assert.Equal(PeerGlue.Uid, b.getUid().Trim()));
             Assert.All(list, b => Assert.Equal(new FileInfo(Path.Combine(root, b.getFilename().Trim().Substring(drivelessRoot.Length + 1))).Length, b.getFilesize()));
+
+            // A peer that searches hears the caller's keyword.
+            TcpListener peer = new TcpListener(IPAddress.Loopback, Const.Port.TCP_SERVER);
+            peer.Start();
+            string keyword = null;
+            Thread serve = new Thread(() =>
+            {
+                using (TcpClient pc = peer.AcceptTcpClient())
+                {
+                    BinaryReader reader = new BinaryReader(pc.GetStream());
+                    reader.ReadBytes(Header.headerLength + 2 + 15 + 8);
+                    keyword = Encoding.UTF8.GetString(reader.ReadBytes(Conversion.twoByteToIntBE(reader.ReadBytes(2))));
+                    pc.GetStream().Write(Conversion.Int32ToBytesBE(0), 0, 4);
+                }
+            });
+            serve.Start();
+            ContentListClient.uideligate += got;
+            new ContentListClient(PeerTests.Host("127.0.0.1", "200000000002"), PeerTests.Host("127.0.0.1", PeerGlue.Uid), Const.CATEGORY_IMAGE, "evening", 0).run();
+            ContentListClient.uideligate -= got;
+            serve.Join(5000);
+            peer.Stop();
+            Assert.Equal("evening", keyword);
         }
 
         [Fact]
@@ -128,6 +153,8 @@ namespace ZallaRia.Tests
                 Thread.Sleep(200);
             }
             Assert.Empty(Directory.GetFiles(Path.Combine(root, "Download")));
+            // The peer has gone: the cancel notice is refused and dropped quietly.
+            new TransferCancelClient("127.0.0.1", PeerGlue.Uid, "S", 0).run();
         }
     }
 }

@@ -32,7 +32,7 @@ namespace ZallaRia.net
             // Kept as text for the padded request field, then parsed back to a number for the
             // callback.
             mMimetype = mimetype.ToString();
-            mKeyword = "PriroRio";
+            mKeyword = keyword;
             mOffset = offset;
         }
 

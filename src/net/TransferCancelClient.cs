@@ -72,6 +72,10 @@ namespace ZallaRia.net
             {
                 Console.WriteLine("[TransferCancelClient] IOException 1: " + ex.Message);
             }
+            catch (SocketException ex)
+            {
+                Console.WriteLine("[TransferCancelClient] SocketException : " + ex.Message);
+            }
             finally
             {
                 try
