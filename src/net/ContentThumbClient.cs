@@ -87,6 +87,7 @@ namespace ZallaRia.net
                     remaining -= n;
                 }
                 ms.Flush();
+                ms.Position = 0;
                 String thumbFilePath = Utils.getFileName(contentBean.getFilename());
                 int lastDot = thumbFilePath.LastIndexOf(".");
                 // Strips the extension, so "photo.v1.jpg" gives "photo.v1". A name with no dot
