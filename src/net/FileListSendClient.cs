@@ -323,7 +323,7 @@ namespace ZallaRia.net
                 arg2.Msg = 250;
                 arg2.Str = mib.getUid();
                 arg2.Obj1 = tib;
-                arg2.Arg1 = index + 1;
+                arg2.Arg1 = index;
                 eventHandler(arg2);
 
             }

@@ -121,8 +121,9 @@ namespace ZallaRia.net
 					Utils.writeLong(bw, fileInfo.Length);
 					bw.Flush();
 					
+					FileStream fis = null;
 					try {
-						FileStream fis = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read);
+						fis = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read);
 						byte[] array = new byte[32768];
 						long accumulated = 0;
 						long now = Utils.CurrentTimeMillis();
@@ -179,6 +180,7 @@ namespace ZallaRia.net
 						fis.Close();
 					} catch (Exception ex) {
 						// exception 으로 인했을 경우 파일 Cancel 처리함.
+						if (fis != null) fis.Close();
 						fib.setState (-2);
 						transferInfo.setState (-2);
 						
