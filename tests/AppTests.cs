@@ -25,7 +25,12 @@ namespace ZallaRia.Tests
 
         static App Running()
         {
-            if (app == null) app = new App(1);
+            if (app == null)
+            {
+                app = new App(1);
+                // The form's load ends 2 s after it is shown, reading the stored name again: wait for it.
+                Assert.True(App.WaitUntil(() => app.Get<Thread>("mLocalContentListUiThread") != null));
+            }
             return app;
         }
 
