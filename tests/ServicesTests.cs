@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
 using ZallaRia.bean;
+using ZallaRia.cache;
 using ZallaRia.common;
 using Xunit;
 
@@ -52,6 +54,24 @@ namespace ZallaRia.Tests
             Assert.Equal(new Size(Const.THUMB_SIZE, Const.THUMB_SIZE), thumb.Size);
             File.WriteAllText(Path.Combine(dir, "notes.txt"), "text");
             Assert.Null(Utils.getThumbnail(Path.Combine(dir, "notes.txt")));
+        }
+
+        [Fact]
+        public void LocalThumbnailsGoOnAfterAnErrorEndedTheWorker()
+        {
+            List<string> got = new List<string>();
+            int calls = 0;
+            LocalImageLoader loader = new LocalImageLoader(null, null);
+            loader.registerCallback((msg, list, index, category) =>
+            {
+                if (++calls == 1) throw new IOException("grid gone");
+                lock (got) got.AddRange((string[])list);
+            });
+            loader.DisplayImage("a.png", 0, null, Const.CATEGORY_IMAGE);
+            Assert.True(App.WaitUntil(() => calls == 1, 5) && loader.photoLoaderThread.Join(5000));
+            loader.DisplayImage("b.png", 1, null, Const.CATEGORY_IMAGE);
+            Assert.True(App.WaitUntil(() => { lock (got) return got.Contains("b.png"); }, 5));
+            loader.bFinish = true;
         }
 
         [Fact]

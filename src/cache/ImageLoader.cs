@@ -170,7 +170,6 @@ namespace ZallaRia.cache
 		}
 		private void queuePhoto(ContentBean bean, int index)
 		{
-			this.photosQueue.Clean(bean);
 			ImageLoader.PhotoToLoad photoToLoad = new ImageLoader.PhotoToLoad(bean, index);
 			try
 			{
@@ -178,6 +177,7 @@ namespace ZallaRia.cache
 				Monitor.Enter(this.photosQueue.photosToLoad, ref lockTaken);
 				try
 				{
+					this.photosQueue.Clean(bean);
 					this.photosQueue.photosToLoad.Add(photoToLoad);
 				}
 				finally

@@ -69,14 +69,14 @@ namespace ZallaRia.cache
 					while (this.loader.bContinue)
 					{
 						bool lockTaken = false;
-						// With an empty queue, the worker sleeps one second while holding the
-						// queue lock, so queued adds that take the lock wait until it ends.
+						// With an empty queue, the worker waits one second on the queue lock. The
+						// wait lets the lock go, so queued adds that take it are not held up.
 						if (this.loader.photosQueue.photosToLoad.Count == 0)
 						{
 							try
 							{
 								Monitor.Enter(this.loader.photosQueue.photosToLoad, ref lockTaken);
-								Thread.Sleep(1000);
+								Monitor.Wait(this.loader.photosQueue.photosToLoad, 1000);
 							}
 							finally
 							{
@@ -96,6 +96,12 @@ namespace ZallaRia.cache
 								try
 								{
 									Monitor.Enter(this.loader.photosQueue.photosToLoad, ref lockTaken);
+									// interruptThread or an earlier worker may have emptied the queue
+									// since the count was read without the lock.
+									if (this.loader.photosQueue.photosToLoad.Count == 0)
+									{
+										continue;
+									}
 									LocalImageLoader.PhotoToLoad photoToLoad = this.loader.photosQueue.photosToLoad[0];
 									photoToLoad2 = new LocalImageLoader.PhotoToLoad(photoToLoad.filepath, photoToLoad.index);
 									Console.WriteLine(string.Concat(new object[]
@@ -113,7 +119,7 @@ namespace ZallaRia.cache
 										if (this.loader.photosQueue.photosToLoad[i].filepath != null)
 										{
 											list.Add(this.loader.photosQueue.photosToLoad[i].filepath);
-											this.loader.memoryCache.put(list[i], list[i]);
+											this.loader.memoryCache.put(list[list.Count - 1], list[list.Count - 1]);
 										}
 									}
 									this.loader.photosQueue.photosToLoad.Clear();
@@ -223,15 +229,18 @@ namespace ZallaRia.cache
 		}
 		private void queuePhoto(string filepath, int index)
 		{
-			this.photosQueue.Clean(filepath);
 			LocalImageLoader.PhotoToLoad photoToLoad = new LocalImageLoader.PhotoToLoad(filepath, index);
 			try
 			{
-				// Contains compares references, and photoToLoad is always a new object here.
-				// Duplicate paths are kept out by Clean above, not by this check.
-				if (!this.photosQueue.photosToLoad.Contains(photoToLoad))
+				lock (this.photosQueue.photosToLoad)
 				{
-					this.photosQueue.photosToLoad.Add(photoToLoad);
+					this.photosQueue.Clean(filepath);
+					// Contains compares references, and photoToLoad is always a new object here.
+					// Duplicate paths are kept out by Clean above, not by this check.
+					if (!this.photosQueue.photosToLoad.Contains(photoToLoad))
+					{
+						this.photosQueue.photosToLoad.Add(photoToLoad);
+					}
 				}
 				// The worker thread is created on the first queued request.
 				if (this.photoLoaderThread == null)
@@ -242,9 +251,11 @@ namespace ZallaRia.cache
 				else
 				{
 					ThreadState threadState = this.photoLoaderThread.ThreadState;
-					ThreadState threadState2 = ThreadState.Running;
+					ThreadState threadState2 = ThreadState.Stopped;
+					// A worker that has ended, as after an error, is replaced by a new one.
 					if ((threadState & threadState2) != 0)
 					{
+						this.photoLoaderThread = new Thread(new ThreadStart(new LocalImageLoader.PhotosLoader(this).run));
 						this.photoLoaderThread.Start();
 					}
 				}
@@ -287,7 +298,10 @@ namespace ZallaRia.cache
 			}
 			if (this.photosQueue.photosToLoad.Count > 0)
 			{
-				this.photosQueue.photosToLoad.Clear();
+				lock (this.photosQueue.photosToLoad)
+				{
+					this.photosQueue.photosToLoad.Clear();
+				}
 			}
 			if (this.memoryCache.exist())
 			{
