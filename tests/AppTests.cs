@@ -67,6 +67,19 @@ namespace ZallaRia.Tests
             a.Answer(true, DialogResult.OK, "fileDragDrop", null, new DropFileEventArgs(0, dropped));
             Assert.True(App.WaitUntil(() => File.Exists(Path.Combine(a.Share, "drop1.png")) && File.Exists(Path.Combine(a.Share, "drop2.png"))));
             Assert.True(App.WaitUntil(() => Listed(a).Contains("drop1.png")));
+
+            // A file that fails to copy (it is gone) removes no earlier copy, renamed or not.
+            string gone = Path.Combine(outside, "gone.png");
+            new FileCopier(a.Form).FileCopy(new CopyBean { Files = new[] { gone }, DestPath = a.Share });
+            FileCopier renaming = new FileCopier(a.Form);
+            typeof(FileCopier).GetField("mCopyType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(renaming, new CopyTypeBean { CheckBox = true, CopyType = Const.CopyType.RENAME });
+            renaming.FileCopy(new CopyBean { Files = new[] { dropped[0], gone }, DestPath = a.Share });
+            Assert.True(File.Exists(Path.Combine(a.Share, "drop1[0].png")));
+            // A cancelled copy lets go of its source.
+            FileCopier.CancelCopy(true);
+            try { new FileCopier(a.Form).FileCopy(new CopyBean { Files = new[] { dropped[1] }, DestPath = Path.Combine(a.Share, "Download") }); }
+            finally { FileCopier.CancelCopy(false); }
+            File.Open(dropped[1], FileMode.Open, FileAccess.ReadWrite).Close();
         }
 
         [Fact]

@@ -22,7 +22,7 @@ public class FileCopier
     private List<int> categoryList = new List<int>();
     /// <summary>
     /// Static and shared by every copier: holds each destination path while it is being written, so
-    /// isCopyingFile can report it; the path is removed after success or cancel.
+    /// isCopyingFile can report it; the path is removed after success, cancel or an error.
     /// </summary>
     public static List<string> mCopyingList = new List<string>();
     /// <summary>
@@ -130,6 +130,7 @@ public class FileCopier
                             // destroy the source; the file is skipped and gets no category.
                             if (fromFile.FullName.Equals(tmpFile.FullName)) continue;
 
+                            tmpDestPath = tmpFile.FullName;
                             mCopyingList.Add(tmpFile.FullName);
 
                             FileInfo destFile = new FileInfo(tmpFile.FullName);
@@ -158,6 +159,7 @@ public class FileCopier
                     }
                     else
                     {
+                        tmpDestPath = tmpFile.FullName;
                         mCopyingList.Add(tmpFile.FullName);
                         bool all = copyFile(fromFile.FullName, tmpFile.FullName);
 
@@ -197,10 +199,16 @@ public class FileCopier
                 {
                     fsTmp.Close();
                 }
-                FileInfo tmpFile = new FileInfo(tmpDestPath);
-                if (tmpFile.Exists)
+                // Only the file being written when the error came is removed; files copied
+                // before it stay.
+                if (tmpDestPath != null && !copiedFilenames.Contains(tmpDestPath))
                 {
-                    tmpFile.Delete();
+                    mCopyingList.Remove(tmpDestPath);
+                    FileInfo tmpFile = new FileInfo(tmpDestPath);
+                    if (tmpFile.Exists)
+                    {
+                        tmpFile.Delete();
+                    }
                 }
             }
         }
@@ -219,24 +227,31 @@ public class FileCopier
 
 
 
-        fs = new FileStream(oriFilepath, FileMode.Open, FileAccess.Read);
-        fsTmp = new FileStream(destFilepath, FileMode.Create, FileAccess.Write);
-
-        int n;
-        byte[] buffer = new byte[1024];
-        while ((n = fs.Read(buffer, 0, buffer.Length)) > 0)
+        try
         {
-            fsTmp.Write(buffer, 0, n);
-            if (bCancel)
+            fs = new FileStream(oriFilepath, FileMode.Open, FileAccess.Read);
+            fsTmp = new FileStream(destFilepath, FileMode.Create, FileAccess.Write);
+
+            int n;
+            byte[] buffer = new byte[1024];
+            while ((n = fs.Read(buffer, 0, buffer.Length)) > 0)
             {
-                fsTmp.Close();
-                FileInfo tmpFile = new FileInfo(destFilepath);
-                tmpFile.Delete();
-                return false;
+                fsTmp.Write(buffer, 0, n);
+                if (bCancel)
+                {
+                    fsTmp.Close();
+                    FileInfo tmpFile = new FileInfo(destFilepath);
+                    tmpFile.Delete();
+                    return false;
+                }
             }
         }
-        fs.Close();
-        fsTmp.Close();
+        finally
+        {
+            // Both streams are closed on success, on cancel and on an IO error alike.
+            if (fs != null) fs.Close();
+            if (fsTmp != null) fsTmp.Close();
+        }
 
         return true;
     }
