@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using ZallaRia.bean;
 using ZallaRia.common;
 using ZallaRia.net;
@@ -58,6 +59,9 @@ namespace ZallaRia.Tests
             Assert.Equal(new[] { drivelessRoot + "/a.png", drivelessRoot + "/sub/b.png" }, list.Select(b => b.getFilename().Trim()).OrderBy(n => n));
             Assert.All(list, b => Assert.Equal(PeerGlue.Uid, b.getUid().Trim()));
             Assert.All(list, b => Assert.Equal(new FileInfo(Path.Combine(root, b.getFilename().Trim().Substring(drivelessRoot.Length + 1))).Length, b.getFilesize()));
+            // The root's two images fill no second page of 50.
+            Fixtures.Png(Path.Combine(root, "d.png"), 20, 10);
+            Assert.Empty(Utils.getFilelist(root, Const.CATEGORY_IMAGE, 50));
         }
 
         [Fact]
@@ -72,6 +76,11 @@ namespace ZallaRia.Tests
                 Assert.True(peer.WaitFor(Const.TcpMsgEvent.END_RECEIVE_FILE));
             }
             Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(root, "Download", "zr-report.txt")));
+            // A taken name with "]." but no "[" gets a free name too.
+            File.WriteAllText(Path.Combine(root, "Download", "memo].txt"), "memo");
+            Task<string> free = Task.Run(() => Utils.rename(Path.Combine(root, "Download"), "memo].txt"));
+            Assert.True(free.Wait(5000));
+            Assert.Equal(Path.Combine(root, "Download", "memo][0].txt"), free.Result);
         }
 
         [Fact]
@@ -106,6 +115,8 @@ namespace ZallaRia.Tests
                 Sender(peer, file).run(null);
                 Assert.True(peer.WaitFor(Const.TcpMsgEvent.RECEIVER_IS_BUSY, 5));
                 Assert.False(peer.Events.Any(e => e.Msg == Const.TcpMsgEvent.START_RECEIVE_FILE));
+                peer.Servers.stop(ServerManager.SERVER_TCP);
+                Assert.False(peer.Servers.isBusy());
             }
             Assert.False(File.Exists(Path.Combine(root, "Download", "late.txt")));
         }

@@ -182,12 +182,12 @@ namespace ZallaRia.common
         }
 
         /// <summary>
-        /// Reads Status on the TCP server, where 1 means busy.
+        /// Reads Status on the TCP server, where 1 means busy; false while it is not running.
         /// </summary>
         public bool isBusy()
         {
             bool busy = false;
-            if (mTcpServer.Status == 1)
+            if (mTcpServer != null && mTcpServer.Status == 1)
             {
                 busy = true;
             }

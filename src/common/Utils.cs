@@ -583,8 +583,7 @@ namespace ZallaRia.common
                                             // Integer division turns an item offset into a page
                                             // index. For example, 120 becomes 2, which selects
                                             // matches 100 to 149.
-                                            offset = offset / 50;
-                                            if (offset * 50 <= cnt && cnt < ((offset + 1) * 50))
+                                            if (offset / 50 * 50 <= cnt && cnt < ((offset / 50 + 1) * 50))
                                             {
                                                 filelist.Add(file.FullName);
                                             }
@@ -1115,13 +1114,13 @@ namespace ZallaRia.common
         }
         /// <summary>
         /// With bStream false, the shell opens filepath itself. With bStream true, appName runs
-        /// instead. In both cases filepath is also passed as the argument.
+        /// instead. In both cases filepath is also passed, quoted, as the one argument.
         /// </summary>
         public static void startProcess(string appName,string filepath,bool bStream)
         {
             ProcessStartInfo si = new ProcessStartInfo(filepath);
             
-            si.Arguments = filepath;
+            si.Arguments = "\"" + filepath + "\"";
             si.UseShellExecute = true;
             if (bStream)
             {
@@ -1395,15 +1394,15 @@ namespace ZallaRia.common
                 {
                     try
                     {
-                        // A name already ending in "]." has had a counter added. From the second
-                        // try on, the text from the first "[" in the full path is replaced by the
-                        // next counter.
+                        // A name holding "[" and ending in "]." has had a counter added. From the
+                        // second try on, the text from the last "[" in the full path is replaced
+                        // by the next counter.
                         int i2 = info.FullName.LastIndexOf("].");
 
-                        if (i2 != -1)
+                        if (i2 != -1 && info.Name.Contains("["))
                         {
                             cnt++;
-                            int i3 = info.FullName.IndexOf("[");
+                            int i3 = info.FullName.LastIndexOf("[");
                             string s2 = info.FullName.Substring(0, i3);
                             filename2 = s2 + "[" + cnt + "]";
                             info = new FileInfo(filename2 + "." + ext);
