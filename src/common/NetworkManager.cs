@@ -61,6 +61,13 @@ namespace ZallaRia.common
             string myIp = "127.0.0.1";
             System.Collections.IDictionaryEnumerator myEnumerator;
 
+            // A selected adapter that is gone counts as no selection, so the first one found is
+            // taken.
+            if (!mWirelessMap.ContainsKey(mSelectName) && !mEthernetMap.ContainsKey(mSelectName))
+            {
+                mSelectName = Resources.label_no_network;
+            }
+
             myEnumerator = mWirelessMap.GetEnumerator();
             while (myEnumerator.MoveNext())
             {
@@ -342,9 +349,9 @@ namespace ZallaRia.common
                 // 1. wireless
                 if (temp_WirelessMap.Count == mWirelessMap.Count)
                 {
-                    // Both counts equal the stored ones here, so these checks always pass. For
-                    // Wi-Fi, a change is reported whenever the selected adapter is still present,
-                    // even at the same address.
+                    // Both counts equal the stored ones here, so these checks always pass. As for
+                    // wired adapters, a change is reported only when the selected adapter's
+                    // address differs from the stored one.
                     System.Collections.IDictionaryEnumerator myEnumerator = (System.Collections.IDictionaryEnumerator)temp_WirelessMap.GetEnumerator();
                     while (myEnumerator.MoveNext())
                     {
@@ -352,7 +359,7 @@ namespace ZallaRia.common
                         if (mWirelessMap.ContainsKey(str))
                         {
                             str2 = mWirelessMap[str];
-                            if (SelectName.Equals(str))
+                            if (SelectName.Equals(str) && !temp_WirelessMap[str].Equals(str2))
                             {
                                 SelectName = str;
                                 MyIp = temp_WirelessMap[str];
@@ -441,8 +448,8 @@ namespace ZallaRia.common
                 }
             }
 
-            // With any adapter found, getMyIp picks or keeps the selection. With none, only
-            // SelectName is reset and MyIp keeps its old value.
+            // With any adapter found, getMyIp picks or keeps the selection. With none, the
+            // no-network state is set: no selection and the loopback address.
             if (mWirelessMap.Count > 0 || mEthernetMap.Count > 0)
             {
                 mMyIp = getMyIp();
@@ -451,6 +458,7 @@ namespace ZallaRia.common
             else
             {
                 SelectName = Resources.label_no_network;
+                MyIp = "127.0.0.1";
             }
 
             return result;
