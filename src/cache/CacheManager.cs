@@ -79,7 +79,10 @@ namespace ZallaRia.cache
 			object result = null;
 			try
 			{
-				CacheManager.Cache.TryGetValue(key.Trim(), out result);
+				lock (CacheManager.Cache)
+				{
+					CacheManager.Cache.TryGetValue(key.Trim(), out result);
+				}
 			}
 			catch (ArgumentNullException ex)
 			{
@@ -99,7 +102,10 @@ namespace ZallaRia.cache
 		{
 			try
 			{
-				CacheManager.Cache.Clear();
+				lock (CacheManager.Cache)
+				{
+					CacheManager.Cache.Clear();
+				}
 			}
 			catch (Exception ex)
 			{

@@ -388,7 +388,8 @@ public class PopupManager
     private bool isVisiblePopup()
     {
         bool result = false;
-        if (mSettingPopup != null || mNetworkPopup != null || mWarningPopup != null || mCopyPopup != null)
+        if (mSettingPopup != null || mNetworkPopup != null || mWarningPopup != null || mCopyPopup != null ||
+            mWelcomePopup != null || mFirewallPopup != null)
         {
             result = true;
         }

@@ -15,11 +15,12 @@ namespace ZallaRia.common
         System.Threading.Timer mDistroyTimer = null;
 
         /// <summary>
-        /// dueTime and period are in milliseconds. Starting an id again replaces the stored
-        /// reference to its timer. Unknown ids are ignored.
+        /// dueTime and period are in milliseconds. Starting an id again disposes its earlier timer
+        /// and replaces it. Unknown ids are ignored.
         /// </summary>
         public void StartTimer(int timerId, System.Threading.TimerCallback callback, object state, int dueTime, int period)
         {
+            Dispose(timerId);
 
             switch (timerId)
             {
