@@ -77,6 +77,19 @@ namespace ZallaRia.Tests
             string added = Fixtures.Png(Path.Combine(outside, "added.png"), 10, 10);
             a.Form.threadUIDelegate(Const.ImageListViewMsg.LOCAL_LIST_VIEW_UPDATE, new[] { added }, -1, Const.CATEGORY_IMAGE);
             Assert.Single(Listed(a), "added.png");
+
+            // A file that fails to copy (it is gone) removes no earlier copy, renamed or not.
+            string gone = Path.Combine(outside, "gone.png");
+            new FileCopier(a.Form).FileCopy(new CopyBean { Files = new[] { gone }, DestPath = a.Share });
+            FileCopier renaming = new FileCopier(a.Form);
+            typeof(FileCopier).GetField("mCopyType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(renaming, new CopyTypeBean { CheckBox = true, CopyType = Const.CopyType.RENAME });
+            renaming.FileCopy(new CopyBean { Files = new[] { dropped[0], gone }, DestPath = a.Share });
+            Assert.True(File.Exists(Path.Combine(a.Share, "drop1[0].png")));
+            // A cancelled copy lets go of its source.
+            FileCopier.CancelCopy(true);
+            try { new FileCopier(a.Form).FileCopy(new CopyBean { Files = new[] { dropped[1] }, DestPath = Path.Combine(a.Share, "Download") }); }
+            finally { FileCopier.CancelCopy(false); }
+            File.Open(dropped[1], FileMode.Open, FileAccess.ReadWrite).Close();
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using ZallaRia.bean;
 using ZallaRia.common;
 using ZallaRia.net;
@@ -83,6 +84,9 @@ namespace ZallaRia.Tests
             serve.Join(5000);
             peer.Stop();
             Assert.Equal("evening", keyword);
+            // The root's two images fill no second page of 50.
+            Fixtures.Png(Path.Combine(root, "d.png"), 20, 10);
+            Assert.Empty(Utils.getFilelist(root, Const.CATEGORY_IMAGE, 50));
         }
 
         [Fact]
@@ -97,6 +101,11 @@ namespace ZallaRia.Tests
                 Assert.True(peer.WaitFor(Const.TcpMsgEvent.END_RECEIVE_FILE));
             }
             Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(root, "Download", "zr-report.txt")));
+            // A taken name with "]." but no "[" gets a free name too.
+            File.WriteAllText(Path.Combine(root, "Download", "memo].txt"), "memo");
+            Task<string> free = Task.Run(() => Utils.rename(Path.Combine(root, "Download"), "memo].txt"));
+            Assert.True(free.Wait(5000));
+            Assert.Equal(Path.Combine(root, "Download", "memo][0].txt"), free.Result);
         }
 
         [Fact]
@@ -131,6 +140,8 @@ namespace ZallaRia.Tests
                 Sender(peer, file).run(null);
                 Assert.True(peer.WaitFor(Const.TcpMsgEvent.RECEIVER_IS_BUSY, 5));
                 Assert.False(peer.Events.Any(e => e.Msg == Const.TcpMsgEvent.START_RECEIVE_FILE));
+                peer.Servers.stop(ServerManager.SERVER_TCP);
+                Assert.False(peer.Servers.isBusy());
             }
             Assert.False(File.Exists(Path.Combine(root, "Download", "late.txt")));
         }
