@@ -1449,6 +1449,7 @@ namespace ZallaRia {
                         remotePopup.eventHandler = new TcpServer.tcpEventHandler(tcpServerEventHandler);
                         remotePopup.remotehandler = new RemoteMediaPopup.hostThumbEventHandler(RemoteHandler);
                         MaskedDialog.ShowDialog(this, remotePopup, Const.DialogyType.REMOTE);
+                        remotePopup.Dispose();
                         remotePopup = null;
 
                         if (Form1.bNotRemote) {

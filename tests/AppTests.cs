@@ -146,6 +146,18 @@ namespace ZallaRia.Tests
             a.Answer(true, DialogResult.None, "showMessageBoxFileNotFound", Properties.Resources.label_file_not_found);
             bool open = true;
             Assert.True(App.WaitUntil(() => { a.Ui(() => open = popups.isVisible(PopupManager.POPUP_WARNING)); return !open; }, 5));
+
+            // Escape on the remote control ends it as its close button does: its polls stop.
+            FieldInfo remote = typeof(MaskedDialog).GetField("remoteFormContainer", BindingFlags.NonPublic | BindingFlags.Static);
+            MethodInfo key = typeof(MaskedDialog).GetMethod("maskDialowKeyEventHandler", BindingFlags.NonPublic | BindingFlags.Static);
+            MediaBean shown = new MediaBean();
+            shown.setTitle("beach.png");
+            a.Post("RemoteHandlerUI", Const.MediaRemoteMsg.PLAY_START, shown);
+            RemoteMediaPopup popup = null;
+            Assert.True(App.WaitUntil(() => (popup = a.Get<RemoteMediaPopup>("remotePopup")) != null && ((Form)remote.GetValue(null)).Visible));
+            a.Ui(() => key.Invoke(null, new object[] { remote.GetValue(null), new KeyPressEventArgs((char)Keys.Escape) }));
+            Assert.True(App.WaitUntil(() => a.Get<RemoteMediaPopup>("remotePopup") == null));
+            Assert.False((bool)typeof(RemoteMediaPopup).GetField("mKeep", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup));
         }
 
         [Fact]
